@@ -1,0 +1,22 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+
+/// <summary>
+/// Empty behaviour with no logic.
+/// </summary>
+public class SpriteButton : MonoBehaviour
+{
+
+    // Start is called before the first frame update
+    void Start()
+    {
+
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+}
