@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.Networking;
-using FullSerializer;
 
 [System.Serializable]
 public class Leaderboard

@@ -1,8 +1,8 @@
 using UnityEngine;
 
-public class StringTools : MonoBehaviour
+public static class StringTools
 {
-    public static string GetStringForTiming(float time)
+    public static string GetStringForTiming(this float time)
     {
         System.TimeSpan t = System.TimeSpan.FromSeconds(time);
         // Minutes, seconds, then milliseconds shown with at least two digits: 65.25 s gives
@@ -11,7 +11,7 @@ public class StringTools : MonoBehaviour
         return format;
     }
 
-    public static string GetStringForSecondTiming(float time)
+    public static string GetStringForSecondTiming(this float time)
     {
         System.TimeSpan t = System.TimeSpan.FromSeconds(time);
         // Seconds only, so 65.25 s gives 5":250; whole minutes are dropped.

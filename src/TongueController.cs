@@ -22,8 +22,13 @@ public class TongueController : MonoBehaviour
         GetComponent<BoxCollider2D>().enabled = false;
     }
 
+    void Update() {
+        updateTongue(Time.deltaTime);
+    }
+
     public void GrowTongueTrigger() {
         tongueState = TongueState.GROWING;
+        GetComponent<BoxCollider2D>().enabled = true;
         player.GetComponent<AudioSource>().PlayOneShot(tongueSound);
     }
     
