@@ -119,8 +119,11 @@ public class LevelTests : GameTest
         Assert.Contains(host.Output, line => line.StartsWith("web: POST https://dev.garvoro.example/timo/updateLevelResultTA"));
 
         Do("click EndContinueBtn", "wait 0.1");
-        Assert.True(Find("TimoMap").GetComponent<TimoOnPath>().move);
-        Do("wait 3.5");
+        Transform timoOnMap = Find("TimoMap").transform;
+        Assert.InRange(timoOnMap.position.x, 10f, 10.5f);
+        Do("wait 3.3");
+        Assert.InRange(timoOnMap.position.x, 19f, 20f);
+        Do("wait 0.2");
         Assert.Equal(("Gameplay2", 2), (SceneManager.GetActiveScene().name, host.LevelManager.GetCurrentLevel().id));
 
         Do("level 4", "scene Gameplay2", "wait 11", "click EndContinueBtn", "wait 0.1");
