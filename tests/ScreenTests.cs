@@ -109,11 +109,10 @@ public class ScreenTests : GameTest
         Boot();
         host.LevelManager.GetLevelById(1).available = true;
         host.LevelManager.GetLevelById(1).highscore = 300;
-        host.LevelManager.GetLevelById(5).available = true;
         Do("scene LevelMap", "wait 0.1");
         Assert.Equal((1f, 0.5f), (Find("LevelStars2").GetComponent<SpriteRenderer>().color.r, Find("LevelStars3").GetComponent<SpriteRenderer>().color.r));
         Assert.True(Shown("LevelStars2/star_full_1") && !Shown("LevelStars2/star_full_2"));
-        Assert.True(Shown("HCMapBtn"));
+        Assert.False(Shown("HCMapBtn"));
         Transform camera = Find("Main Camera").transform;
         float x = camera.position.x;
         Do("key RightArrow");
@@ -134,6 +133,7 @@ public class ScreenTests : GameTest
 
         Do("scene LevelMap", "key Escape", "key Backspace", "wait 0.1");
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+        host.LevelManager.GetLevelById(5).available = true;
         Do("scene LevelMap", "click HCMapBtn", "wait 2.1");
         Assert.Equal(("hardcore", 20f), (Find("LevelMap").GetComponent<Animator>().trigger, Find("Main Camera").transform.position.x));
         Assert.True(Shown("HCWelcomeSub"));
