@@ -5,13 +5,11 @@ using Xunit;
 
 public class ControlTests : GameTest
 {
-    private static readonly string empty = new string('.', 200);
-
     [Fact]
     public void ArrowsChangeLanesWithinTheThreeAndSwapUnderConfusion()
     {
         Boot();
-        PlayPattern(empty, "", "");
+        PlayPattern(Empty, "", "");
         Do("key UpArrow", "wait 0.1", "key UpArrow", "wait 0.1");
         Assert.Equal(3f, Timo.transform.position.y);
         Do("key DownArrow", "wait 0.1", "key DownArrow", "wait 0.1", "key DownArrow", "wait 0.1");
@@ -26,7 +24,7 @@ public class ControlTests : GameTest
     public void SpaceCyclesTheColourOnTheWheelAndTheBodyParts()
     {
         Boot();
-        PlayPattern(empty, "", "");
+        PlayPattern(Empty, "", "");
         Do("key Space");
         Assert.Equal(ColorEnum.GREEN, Timo.timoColor);
         Assert.Equal("Green", Find("CurrentColor").GetComponent<Image>().sprite.name);
@@ -42,7 +40,7 @@ public class ControlTests : GameTest
     public void TongueLicksTheSnakeAheadAndAGoldenOneScoresFiftyTimesTheMultiplier()
     {
         Boot();
-        PlayPattern(empty, "....G.....s.........g", "");
+        PlayPattern(Empty, "....G.....s.........g", "");
         RunTo(Slot(10) - 8);
         Do("key RightArrow");
         Assert.True(Find("Snake(Clone)").GetComponent<DestructibleObstacleController>().isDestroyed());
@@ -58,7 +56,7 @@ public class ControlTests : GameTest
     public void YellowJewelPowerNeeds500PointsAndIsSpentOnce()
     {
         Boot();
-        PlayPattern(empty, "..G.G.B.B", "");
+        PlayPattern(Empty, "..G.G.B.B", "");
         Do("key LeftArrow");
         Assert.True(Heard("sound: YellowJewelNotReady"));
         RunTo(Slot(9));
@@ -78,7 +76,7 @@ public class ControlTests : GameTest
     public void PickupsScoreByTheMultiplierGiveLivesAndGoldenTimoRenews()
     {
         Boot();
-        PlayPattern(empty, "..c.G.c.B.R...o.......R", "");
+        PlayPattern(Empty, "..c.G.c.B.R...o.......R", "");
         Reach(2);
         Assert.Equal(1, Points);
         Reach(4);
@@ -130,7 +128,7 @@ public class ControlTests : GameTest
     public void CurseTilesConfuseAndSlowUntilTheirEndsOrALickOrDeath()
     {
         Boot();
-        PlayPattern(empty + empty, "....x".PadRight(80, '.') + "w".PadRight(70, '.') + "w", "");
+        PlayPattern(Empty + Empty, "....x".PadRight(80, '.') + "w".PadRight(70, '.') + "w", "");
         Reach(4);
         Do("wait 4.1");
         Assert.Equal((TimoController.TimoMalusState.CONFUSION, -1f), (Timo.timoMalusState, Timo.transform.localScale.y));
@@ -158,7 +156,7 @@ public class ControlTests : GameTest
     public void MobileTouchQuadrantsLickOrRecolourAndLaneButtonsSwapUnderConfusion()
     {
         Boot(RuntimePlatform.Android);
-        PlayPattern(empty, "", "");
+        PlayPattern(Empty, "", "");
         Do("touch 1500 300");
         Assert.Equal(ColorEnum.GREEN, Timo.timoColor);
         Do("touch 500 300", "touch 500 900");

@@ -5,13 +5,11 @@ using Xunit;
 
 public class PartsTests : GameTest
 {
-    private static readonly string empty = new string('.', 120);
-
     [Fact]
     public void TongueComponentGrowsToItsLengthShrinksBackAndReportsAHitSnake()
     {
         Boot();
-        PlayPattern(empty, "..........s", "");
+        PlayPattern(Empty, "..........s", "");
         GameObject tongue = Find("tongue");
         BoxCollider2D collider = tongue.AddComponent<BoxCollider2D>();
         (collider.offset, collider.size) = (new Vector2(0.5f, 0), new Vector2(1, 0.2f));
@@ -40,7 +38,7 @@ public class PartsTests : GameTest
     public void ParallaxFollowsTheCameraByItsCoefficientAndJumpsATextureWidthOn()
     {
         Boot();
-        PlayPattern(empty, "", "");
+        PlayPattern(Empty, "", "");
         Transform background = Find("Background").transform, camera = Find("Main Camera").transform;
         Do("wait 1");
         Assert.Equal((camera.position.x - 7) * 0.5f, background.position.x, 2);
@@ -110,7 +108,7 @@ public class PartsTests : GameTest
     public void StopTimoHoldsHimAndHisControlsUntilContinueTimo()
     {
         Boot();
-        PlayPattern(empty, "", "");
+        PlayPattern(Empty, "", "");
         Do("wait 0.5");
         Timo.StopTimo();
         float x = Timo.transform.position.x;

@@ -33,6 +33,15 @@ namespace UnityEngine.Events
             foreach (UnityAction<T0> call in calls.ToArray())
                 call(arg0);
         }
+
+        /// <summary>A control's value set: the event fires when it changes, as in Unity.</summary>
+        internal void Change(ref T0 field, T0 value)
+        {
+            if (EqualityComparer<T0>.Default.Equals(field, value))
+                return;
+            field = value;
+            Invoke(value);
+        }
     }
 }
 
@@ -66,7 +75,6 @@ namespace UnityEngine.UI
         public UnityEvent onClick = new UnityEvent();
     }
 
-    /// <summary>Setting the value fires onValueChanged when it changes, as in Unity.</summary>
     public class Slider : Behaviour
     {
         private float current;
@@ -75,13 +83,7 @@ namespace UnityEngine.UI
         public float value
         {
             get => current;
-            set
-            {
-                if (current == value)
-                    return;
-                current = value;
-                onValueChanged.Invoke(value);
-            }
+            set => onValueChanged.Change(ref current, value);
         }
     }
 
@@ -93,13 +95,7 @@ namespace UnityEngine.UI
         public bool isOn
         {
             get => on;
-            set
-            {
-                if (on == value)
-                    return;
-                on = value;
-                onValueChanged.Invoke(value);
-            }
+            set => onValueChanged.Change(ref on, value);
         }
     }
 
@@ -111,13 +107,7 @@ namespace UnityEngine.UI
         public string text
         {
             get => current;
-            set
-            {
-                if (current == value)
-                    return;
-                current = value;
-                onValueChanged.Invoke(value);
-            }
+            set => onValueChanged.Change(ref current, value);
         }
     }
 }
