@@ -53,7 +53,7 @@ public class ScreenTests : GameTest
         Boot();
         Do("scene LevelMap", "key Escape", "wait 0.1", "click StreamerBtn", "type StreamerInput OWL12");
         Assert.DoesNotContain(host.Output, line => line.Contains("setStreamer"));
-        Do("type StreamerInput X");
+        Do("type StreamerInput X", "wait 0.1");
         Assert.True(Shown("StreamerErrorTxt"));
         Find("StreamerInput").GetComponent<InputField>().text = "";
         Do("type StreamerInput FOX456", "wait 0.1");

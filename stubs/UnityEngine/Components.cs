@@ -131,10 +131,11 @@ namespace UnityEngine
 
     public class Collision2D
     {
-        public Collider2D collider { get; }
-        public GameObject gameObject => collider.gameObject;
+        private readonly Collider2D other;
 
-        internal Collision2D(Collider2D collider) => this.collider = collider;
+        public GameObject gameObject => other.gameObject;
+
+        internal Collision2D(Collider2D other) => this.other = other;
     }
 
     public struct RaycastHit2D

@@ -29,7 +29,7 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None, Backspace = 8, Return = 13, Escape = 27, Space = 32, UpArrow = 273, DownArrow, RightArrow, LeftArrow }
+    public enum KeyCode { Backspace = 8, Return = 13, Escape = 27, Space = 32, UpArrow = 273, DownArrow, RightArrow, LeftArrow }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 

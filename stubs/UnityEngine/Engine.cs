@@ -24,6 +24,7 @@ namespace UnityEngine
         private static HashSet<(int, int)> contacts = new HashSet<(int, int)>();
         private static bool deferAwake = true;
         private static bool inFrame;
+        private static int frame;
         private static string pendingScene;
 
         /// <summary>What a player would see or hear: the kind ("text", "shown", "hidden", "sound",
@@ -46,6 +47,7 @@ namespace UnityEngine
             coroutines.Clear();
             contacts.Clear();
             deferAwake = true;
+            inFrame = false;
             pendingScene = null;
             Heard = null;
             Time.Reset();
@@ -214,7 +216,7 @@ namespace UnityEngine
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            Coroutine coroutine = new Coroutine { owner = owner, routine = routine };
+            Coroutine coroutine = new Coroutine { owner = owner, routine = routine, startFrame = frame };
             if (advance(coroutine))
                 coroutines.Add(coroutine);
             return coroutine;
@@ -275,6 +277,7 @@ namespace UnityEngine
             Time.Advance(FrameTime);
             Input.BeginFrame();
             inFrame = true;
+            frame++;
             List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
             foreach (GameObject go in scene.ToArray())
             {
@@ -289,12 +292,19 @@ namespace UnityEngine
                     Send(behaviour, "Start");
                 }
             }
-            input?.Invoke();
+            try
+            {
+                input?.Invoke();
+            }
+            catch (Exception e)
+            {
+                Report("error", e.ToString());
+            }
             broadcast(behaviours, "Update");
             runInvocations();
             foreach (Coroutine coroutine in coroutines.ToArray())
             {
-                if (coroutine.routine.Current is AsyncOperation operation && !operation.isDone)
+                if (coroutine.startFrame == frame || coroutine.routine.Current is AsyncOperation operation && !operation.isDone)
                     continue;
                 if (!coroutines.Contains(coroutine) || !advance(coroutine))
                     coroutines.Remove(coroutine);

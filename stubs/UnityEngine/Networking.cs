@@ -34,7 +34,7 @@ namespace UnityEngine.Networking
 
     public class DownloadHandlerBuffer : DownloadHandler { }
 
-    public class UnityWebRequest : IDisposable
+    public class UnityWebRequest
     {
         /// <summary>The server in this process: method, url and body in, status and body out.</summary>
         public static Func<string, string, string, (long code, string body)> server;
@@ -65,7 +65,5 @@ namespace UnityEngine.Networking
             Engine.Report("web", method + " " + url + " " + body + " -> " + code + " " + answer);
             return new UnityWebRequestAsyncOperation { isDone = true };
         }
-
-        public void Dispose() { }
     }
 }

@@ -34,8 +34,6 @@ namespace UnityEngine
 
         public override int GetHashCode() => id;
 
-        public override string ToString() => name;
-
         public static T Instantiate<T>(T original) where T : Object => Engine.Clone(original, null);
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Engine.Clone(original, position);
@@ -52,8 +50,6 @@ namespace UnityEngine
         public int layer;
 
         public Transform transform { get; }
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name, params Type[] components)
         {
@@ -119,10 +115,6 @@ namespace UnityEngine
 
         public override string name { get => gameObject.name; set => gameObject.name = value; }
 
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
-
-        public bool CompareTag(string tag) => gameObject.CompareTag(tag);
-
         public T GetComponent<T>() => gameObject.GetComponent<T>();
     }
 
@@ -145,6 +137,7 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
+        internal int startFrame;
     }
 
     /// <summary>Position and scale, local to the parent; nothing here ever rotates.</summary>

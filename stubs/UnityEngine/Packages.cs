@@ -79,7 +79,6 @@ namespace UnityEngine.Experimental.U2D.Animation
         private string category;
         private string label;
 
-        public string GetCategory() => category;
         public string GetLabel() => label;
 
         public bool SetCategoryAndLabel(string category, string label)
@@ -104,7 +103,6 @@ namespace UnityEngine.Localization.Tables
 {
     public class StringTableEntry
     {
-        public string Key { get; internal set; }
         public string LocalizedValue { get; internal set; }
     }
 
@@ -114,7 +112,7 @@ namespace UnityEngine.Localization.Tables
 
         public string TableCollectionName;
 
-        public StringTableEntry AddEntry(string key, string localized) => entries[key] = new StringTableEntry { Key = key, LocalizedValue = localized };
+        public StringTableEntry AddEntry(string key, string localized) => entries[key] = new StringTableEntry { LocalizedValue = localized };
 
         public StringTableEntry GetEntry(string key) => entries.TryGetValue(key, out StringTableEntry entry) ? entry : null;
     }
