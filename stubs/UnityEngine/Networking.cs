@@ -62,7 +62,7 @@ namespace UnityEngine.Networking
             responseCode = code;
             if (downloadHandler != null)
                 downloadHandler.text = answer;
-            Engine.Report("web", method + " " + url + " " + body + " -> " + code + " " + answer);
+            Engine.Report("web", method + " " + url + (body == "" ? "" : " " + body) + " -> " + code + " " + answer);
             return new UnityWebRequestAsyncOperation { isDone = true };
         }
     }
