@@ -10,7 +10,7 @@ public static class Program
 {
     public static int Main(string[] args)
     {
-        string scene = "LevelMap", save = Path.Combine(Environment.CurrentDirectory, "save");
+        string scene = "LevelMap", save = Application.persistentDataPath;
         RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
         int seed = Environment.TickCount;
         for (int i = 0; i < args.Length; i++)

@@ -37,6 +37,7 @@ public class ScoreServer
     {
         string[] path = new Uri(url).AbsolutePath.Trim('/').Split('/');
         string route = method + " " + string.Join("/", path.Take(2));
+        bool timeAttack = route.EndsWith("TA");
         switch (route)
         {
             case "POST garvoro-player/playerExists":
@@ -57,17 +58,17 @@ public class ScoreServer
             case "POST timo/updateLevelResult":
             case "POST timo/updateLevelResultTA":
                 Result result = read<Result>(body);
-                board(route.EndsWith("TA"), result.levelId)[result.playerUuid] = result;
-                return (200, rank(route.EndsWith("TA"), result));
+                board(timeAttack, result.levelId)[result.playerUuid] = result;
+                return (200, rank(timeAttack, result));
             case "POST timo/getRanking":
             case "POST timo/getRankingTA":
-                return (200, rank(route.EndsWith("TA"), read<Result>(body)));
+                return (200, rank(timeAttack, read<Result>(body)));
             case "GET timo/leaderboard" when path.Length == 5:
             case "GET timo/leaderboardTA" when path.Length == 5:
-                return (200, rows(route.EndsWith("TA"), path[2], null, path[3], path[4]));
+                return (200, rows(timeAttack, path[2], null, path[3], path[4]));
             case "GET timo/streamerLeaderboard" when path.Length == 6:
             case "GET timo/streamerLeaderboardTA" when path.Length == 6:
-                return (200, rows(route.EndsWith("TA"), path[3], streamerOf.GetValueOrDefault(path[2]) ?? "", path[4], path[5]));
+                return (200, rows(timeAttack, path[3], streamerOf.GetValueOrDefault(path[2]) ?? "", path[4], path[5]));
             default:
                 return (404, "");
         }
