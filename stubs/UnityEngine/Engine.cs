@@ -154,7 +154,7 @@ namespace UnityEngine
         {
             GameObject source = original as GameObject ?? (original as Component).gameObject;
             Dictionary<Object, Object> clones = new Dictionary<Object, Object>();
-            GameObject copy = copyTree(source, clones);
+            GameObject copy = copyTree(source, null, clones);
             copy.name = source.name + "(Clone)";
             if (position.HasValue)
                 copy.transform.position = position.Value;
@@ -167,9 +167,10 @@ namespace UnityEngine
             return (T)clones[original];
         }
 
-        private static GameObject copyTree(GameObject source, Dictionary<Object, Object> clones)
+        private static GameObject copyTree(GameObject source, Transform parent, Dictionary<Object, Object> clones)
         {
             GameObject copy = source.transform is RectTransform ? new GameObject(source.name, typeof(RectTransform)) : new GameObject(source.name);
+            copy.transform.SetParent(parent);
             clones[source] = copy;
             clones[source.transform] = copy.transform;
             copy.tag = source.tag;
@@ -189,7 +190,7 @@ namespace UnityEngine
                 clones[component] = clone;
             }
             foreach (Transform child in source.transform.children)
-                copyTree(child.gameObject, clones).transform.SetParent(copy.transform);
+                copyTree(child.gameObject, copy.transform, clones);
             return copy;
         }
 
@@ -306,7 +307,7 @@ namespace UnityEngine
             {
                 if (coroutine.startFrame == frame || coroutine.routine.Current is AsyncOperation operation && !operation.isDone)
                     continue;
-                if (!coroutines.Contains(coroutine) || !advance(coroutine))
+                if (!coroutines.Contains(coroutine) || coroutine.owner.destroyed || !advance(coroutine))
                     coroutines.Remove(coroutine);
             }
             physics();
