@@ -2,6 +2,7 @@ using System;
 using PathCreation;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.Experimental.U2D.Animation;
 using UnityEngine.Rendering;
 using UnityEngine.Rendering.Universal;
@@ -239,7 +240,7 @@ public partial class GameHost
         image("Back", worldBtn);
         image("Back", commuBtn);
         wire(board, "worldBtn", worldBtn, "commuBtn", commuBtn,
-            "worldLeaderboardPanel", ui("WorldLeaderboard", leaderboards, false), "commuLeaderboardPanel", ui("CommuLeaderboard", leaderboards, false),
+            "worldLeaderboardPanel", ui("WorldLeaderboard", leaderboards), "commuLeaderboardPanel", ui("CommuLeaderboard", leaderboards, false),
             "currentWorldRank", rankRow("CurrentWorldRank", leaderboards), "currentCommuRank", rankRow("CurrentCommuRank", leaderboards),
             "commuName", text("CommuName", leaderboards, false).gameObject, "addCommuBtn", button("AddCommuBtn", leaderboards, end.OpenStreamerScreen, false),
             "loading", ui("Loading", leaderboards, false), "playerScoreObj", prefabs["playerScore"],
@@ -288,6 +289,7 @@ public partial class GameHost
     private static Slider slider(string name, GameObject parent, UnityAction changed)
     {
         Slider slider = ui(name, parent, true, typeof(Slider)).GetComponent<Slider>();
+        slider.value = 1;
         slider.onValueChanged.AddListener(value => changed());
         return slider;
     }
@@ -313,6 +315,9 @@ public partial class GameHost
         GameObject container = node("MapContainer", null);
         GameObject normalMap = mapButtons("NormalMap", container, 0, map);
         GameObject hcMap = mapButtons("HCMap", container, 5, map);
+        button("HiddenLevel", normalMap, () => map.SendMessage("playHiddenLevel"));
+        map.GetComponent<Animator>().clips["hardcore"] = mapSwitch(hcMap, normalMap, "StopAnimatorFromNormal");
+        map.GetComponent<Animator>().clips["normal"] = mapSwitch(normalMap, hcMap, "StopAnimatorFromHC");
         PathCreator[] paths = new PathCreator[9];
         for (int i = 0; i < paths.Length; i++)
         {
@@ -340,8 +345,9 @@ public partial class GameHost
         }
 
         wire(levelMap, "camController", camera, "levelManagerObject", levelManagerObject, "levelPanel", panel,
-            "hcMap", hcMap, "hcMapBtn", button("HCMapBtn", canvas, levelMap.GoToHCMode), "normalMap", normalMap,
-            "normalMapBtn", button("NormalMapBtn", canvas, levelMap.GoToNormalMode), "hcMapSound", clip("HCMap"),
+            "hcMap", hcMap, "hcMapBtn", hover(button("HCMapBtn", canvas, levelMap.GoToHCMode), levelMap.HCButtonBreathe, levelMap.HCButtonStop),
+            "normalMap", normalMap, "normalMapBtn", hover(button("NormalMapBtn", canvas, levelMap.GoToNormalMode), levelMap.NormalButtonBreathe, levelMap.NormalButtonStop),
+            "hcMapSound", clip("HCMap"),
             "normalMapSound", clip("NormalMap"), "paperSound", clip("Paper"), "clicSound", clip("Clic"),
             "hcWelcomeSound", clip("HCWelcome"), "ultimeBravoSound", clip("UltimeBravo"),
             "hcWelcomeSub", voicedSubtitles("HCWelcomeSub", canvas, "hcWelcome"), "ultimeBravoSub", voicedSubtitles("UltimeBravoSub", canvas, "ultimeBravo"),
@@ -350,6 +356,25 @@ public partial class GameHost
             "settingsBtn", button("SettingsBtn", canvas, levelMap.OpenSettings),
             "backToMapBtn", button("BackToMapBtn", settings, levelMap.CloseSettings),
             "backToMenuBtn", button("BackToMenuBtn", settings, levelMap.BackToMenu), "streamerScreen", streamer);
+    }
+
+    /// <summary>The map switch's clip: about a second, then one map shown, the other hidden, and its
+    /// animation event.</summary>
+    private static AnimationClip mapSwitch(GameObject toShow, GameObject toHide, string endEvent)
+    {
+        AnimationClip clip = new AnimationClip { name = endEvent, length = 1f, endEvent = endEvent };
+        clip.activeAtEnd[toShow] = true;
+        clip.activeAtEnd[toHide] = false;
+        return clip;
+    }
+
+    /// <summary>A button's pointer enter and exit handlers, wired with an event trigger.</summary>
+    private static GameObject hover(GameObject go, UnityAction enter, UnityAction exit)
+    {
+        EventTrigger trigger = go.AddComponent<EventTrigger>();
+        trigger.pointerEnter.AddListener(enter);
+        trigger.pointerExit.AddListener(exit);
+        return go;
     }
 
     /// <summary>Five level buttons, LevelStars1 to 5 for ids 0 to 4 or LevelStars6 to 10 for 5 to 9.</summary>

@@ -61,11 +61,16 @@ public class LevelTests : GameTest
         Assert.Equal(0f, Time.timeScale);
         Assert.True(Shown("PauseScreen") && Shown("BackToMapBtn") && !Shown("BackToMenuBtn"));
         Assert.Equal(x, Timo.transform.position.x);
+        Timo.transform.position = new Vector3(Slot(2) - 0.8f, 0, 0);
+        Do("wait 0.5");
+        Assert.Equal(0, Points);
 
         Do("key Escape", "wait 0.5");
         Assert.Equal(1f, Time.timeScale);
         Assert.False(Shown("PauseScreen"));
         Assert.True(Timo.transform.position.x > x);
+        Assert.True(Points > 0);
+        Assert.DoesNotContain(host.Output, line => line.StartsWith("error"));
 
         Do("key Escape", "wait 0.1", "key Return", "wait 0.1");
         Assert.Equal(2, host.LevelManager.GetLevelById(1).tryCount);

@@ -19,6 +19,7 @@ public class ScreenTests : GameTest
         Assert.Equal("2/2", Text("WorldRankValue"));
         Assert.True(Shown("StreamerRankAddBtn") && !Shown("StreamerRankValue"));
         Do("click LeaderboardsBtn", "wait 0.1");
+        Assert.True(Shown("WorldLeaderboard"));
         Assert.Equal(("1", "Bob", "900"), (Text("WorldLeaderboard/PlayerScore(Clone)/Position_text"), Text("WorldLeaderboard/PlayerScore(Clone)/PlayerName_text"), Text("WorldLeaderboard/PlayerScore(Clone)/Score_text")));
         Assert.True(Shown("CurrentWorldRank"));
         Assert.Equal(("2", "428"), (Text("CurrentWorldRank/Position_text"), Text("CurrentWorldRank/Score_text")));
@@ -84,6 +85,11 @@ public class ScreenTests : GameTest
         Do("scene LevelMap", "key Escape", "wait 0.1");
         Assert.Equal((0f, 0.5f, 1f), (Find("MasterSlider").GetComponent<Slider>().value, Find("MusicSlider").GetComponent<Slider>().value, Find("SFXSlider").GetComponent<Slider>().value));
         Assert.Equal("50", Text("MusicValue"));
+
+        Boot();
+        Do("scene LevelMap", "key Escape", "wait 0.1");
+        Field<AudioMixer>(Find("SettingsScreen").GetComponent<SoundSettings>(), "audioMixer").GetFloat("MasterVolume", out master);
+        Assert.Equal(-80f, master);
     }
 
     [Fact]
@@ -136,7 +142,14 @@ public class ScreenTests : GameTest
         host.LevelManager.GetLevelById(5).available = true;
         Do("scene LevelMap", "click HCMapBtn", "wait 2.1");
         Assert.Equal(("hardcore", 20f), (Find("LevelMap").GetComponent<Animator>().trigger, Find("Main Camera").transform.position.x));
-        Assert.True(Shown("HCWelcomeSub"));
+        Assert.True(Shown("HCWelcomeSub") && Shown("NormalMapBtn"));
+        Assert.Equal("stop", Find("HCMapBtn").GetComponent<Animator>().trigger);
+        Do("click LevelStars6");
+        Assert.Equal("Volcano", Text("LevelNameTxt"));
+        Do("key Escape", "click NormalMapBtn", "wait 1.1", "click LevelStars2");
+        Assert.True(Shown("HCMapBtn") && Text("LevelNameTxt") == "Meadow");
+        Do("key Escape", "click HiddenLevel", "wait 0.1");
+        Assert.Equal(("Gameplay2", 10), (SceneManager.GetActiveScene().name, host.LevelManager.GetCurrentLevel().id));
         Do("scene LevelMap", "click HCMapBtn", "wait 2.1");
         Assert.False(Shown("HCWelcomeSub"));
 

@@ -53,14 +53,47 @@ namespace UnityEngine
         public void Stop() => isPlaying = false;
     }
 
+    /// <summary>A clip as the scene gives it: at its end it leaves objects shown or hidden and sends
+    /// its animation event as a message.</summary>
+    public class AnimationClip : Object
+    {
+        public float length;
+        public readonly Dictionary<GameObject, bool> activeAtEnd = new Dictionary<GameObject, bool>();
+        public string endEvent;
+    }
+
     public class Animator : Behaviour
     {
         private readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+        private AnimationClip playing;
+        private float played;
 
         /// <summary>The last trigger set.</summary>
         public string trigger;
 
-        public void SetTrigger(string name) => trigger = name;
+        /// <summary>The clip a trigger plays, where the scene gives one.</summary>
+        public readonly Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
+
+        public void SetTrigger(string name)
+        {
+            trigger = name;
+            if (clips.TryGetValue(name, out AnimationClip clip))
+                (playing, played) = (clip, 0);
+        }
+
+        /// <summary>Plays on in scaled time, while enabled; the engine calls it each frame.</summary>
+        internal void Advance(float deltaTime)
+        {
+            if (playing == null || (played += deltaTime) < playing.length)
+                return;
+            AnimationClip ended = playing;
+            playing = null;
+            foreach (KeyValuePair<GameObject, bool> state in ended.activeAtEnd)
+                state.Key.SetActive(state.Value);
+            if (ended.endEvent != null)
+                gameObject.SendMessage(ended.endEvent);
+        }
+
         public void SetBool(string name, bool value) => bools[name] = value;
         public bool GetBool(string name) => bools.TryGetValue(name, out bool value) && value;
     }

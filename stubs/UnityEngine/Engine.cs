@@ -1,5 +1,5 @@
 // Stand-in for Unity's player loop: the scene's objects, Awake / Start / Update / LateUpdate,
-// Invoke, coroutines, 2D contacts and scene loads, run one frame at a time by the host.
+// Invoke, coroutines, animator clips, 2D contacts and scene loads, run one frame at a time by the host.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -272,7 +272,8 @@ namespace UnityEngine
         }
 
         /// <summary>One frame: Start for the newly awoken, the player's input (a click, say), Update,
-        /// due Invokes, coroutines, physics, LateUpdate, then a scene load asked for during the frame.</summary>
+        /// due Invokes, coroutines, animators, physics (none while the time scale is 0), LateUpdate,
+        /// then a scene load asked for during the frame.</summary>
         public static void Step(Action input = null)
         {
             Time.Advance(FrameTime);
@@ -280,10 +281,13 @@ namespace UnityEngine
             inFrame = true;
             frame++;
             List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+            List<Animator> animators = new List<Animator>();
             foreach (GameObject go in scene.ToArray())
             {
-                if (go.activeInHierarchy)
-                    behaviours.AddRange(go.components.FindAll(c => c is MonoBehaviour).ConvertAll(c => (MonoBehaviour)c));
+                if (!go.activeInHierarchy)
+                    continue;
+                behaviours.AddRange(go.components.FindAll(c => c is MonoBehaviour).ConvertAll(c => (MonoBehaviour)c));
+                animators.AddRange(go.components.FindAll(c => c is Animator).ConvertAll(c => (Animator)c));
             }
             foreach (MonoBehaviour behaviour in behaviours)
             {
@@ -310,7 +314,9 @@ namespace UnityEngine
                 if (!coroutines.Contains(coroutine) || coroutine.owner.destroyed || !advance(coroutine))
                     coroutines.Remove(coroutine);
             }
-            physics();
+            animators.ForEach(animator => { if (animator.enabled && !animator.destroyed) animator.Advance(Time.deltaTime); });
+            if (Time.timeScale > 0)
+                physics();
             broadcast(behaviours, "LateUpdate");
             inFrame = false;
             if (pendingScene != null)

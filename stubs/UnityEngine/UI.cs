@@ -1,5 +1,6 @@
-// Stand-in for Unity's UI package (UnityEngine.UI) and its events (UnityEngine.Events): controls
-// keep their state, and their events let the host wire them to the scripts' handlers as a scene does.
+// Stand-in for Unity's UI package (UnityEngine.UI), its events (UnityEngine.Events) and event
+// triggers (UnityEngine.EventSystems): controls keep their state, and their events let the host wire
+// them to the scripts' handlers as a scene does.
 using System.Collections.Generic;
 using UnityEngine.Events;
 
@@ -42,6 +43,16 @@ namespace UnityEngine.Events
             field = value;
             Invoke(value);
         }
+    }
+}
+
+namespace UnityEngine.EventSystems
+{
+    /// <summary>The pointer's enter and exit over an object, wired by the scene.</summary>
+    public class EventTrigger : Behaviour
+    {
+        public UnityEvent pointerEnter = new UnityEvent();
+        public UnityEvent pointerExit = new UnityEvent();
     }
 }
 
