@@ -1014,6 +1014,7 @@ public class GameController : MonoBehaviour
             // Time.timeScale 0 freezes deltaTime-based movement and pending Invokes. The music
             // must be paused by hand.
             Time.timeScale = 0f;
+            timo.StopTimo();
             blurBackground();
             mainUI.PauseGame();
             if (divinityObj.activeSelf)
@@ -1027,6 +1028,7 @@ public class GameController : MonoBehaviour
     public void ContinueGame()
     {
         Time.timeScale = 1f;
+        timo.ContinueTimo();
         closeEndLevelUI();
         this.mainMusic.Play();
         if (divinityObj.activeSelf)

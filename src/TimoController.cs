@@ -586,6 +586,7 @@ public class TimoController : MonoBehaviour {
         } else if (collision.gameObject.CompareTag("JewelBlue")) {
             game.GetBlueJewel(collision.gameObject);
         } else if (collision.gameObject.CompareTag("JewelYellow")) {
+            game.GetYellowJewel(collision.gameObject);
         } else if (collision.gameObject.CompareTag("FogMalus")) {
             game.TriggerMalus(1);
         } else if (collision.gameObject.CompareTag("ConfusionMalus")) {

@@ -76,7 +76,7 @@ public class ControlTests : GameTest
     public void PickupsScoreByTheMultiplierGiveLivesAndGoldenTimoRenews()
     {
         Boot();
-        PlayPattern(Empty, "..c.G.c.B.R...o.......R", "");
+        PlayPattern(Empty, "..c.G.c.B.R...o.......R.......Y".PadRight(78, '.') + "Y", "");
         Reach(2);
         Assert.Equal(1, Points);
         Reach(4);
@@ -95,9 +95,9 @@ public class ControlTests : GameTest
         Assert.True(Shown("heart_3"));
         Assert.Equal(403, Points);
 
-        Game.GoldenTimo();
-        Do("wait 5");
-        Game.GoldenTimo();
+        Reach(30);
+        Assert.Equal(TimoController.TimoBonusState.GOLDEN, Timo.timoBonusState);
+        Reach(78);
         Do("wait 2.6");
         Assert.Equal(TimoController.TimoBonusState.GOLDEN, Timo.timoBonusState);
         Do("wait 5");

@@ -62,7 +62,7 @@ public class LevelTests : GameTest
         Assert.True(Shown("PauseScreen") && Shown("BackToMapBtn") && !Shown("BackToMenuBtn"));
         Assert.Equal(x, Timo.transform.position.x);
         Timo.transform.position = new Vector3(Slot(2) - 0.8f, 0, 0);
-        Do("wait 0.5");
+        Do("key UpArrow", "key Space", "wait 0.5");
         Assert.Equal(0, Points);
 
         Do("key Escape", "wait 0.5");
@@ -70,6 +70,7 @@ public class LevelTests : GameTest
         Assert.False(Shown("PauseScreen"));
         Assert.True(Timo.transform.position.x > x);
         Assert.True(Points > 0);
+        Assert.Equal((0f, ColorEnum.RED), (Timo.transform.position.y, Timo.timoColor));
         Assert.DoesNotContain(host.Output, line => line.StartsWith("error"));
 
         Do("key Escape", "wait 0.1", "key Return", "wait 0.1");

@@ -105,23 +105,6 @@ public class PartsTests : GameTest
     }
 
     [Fact]
-    public void StopTimoHoldsHimAndHisControlsUntilContinueTimo()
-    {
-        Boot();
-        PlayPattern(Empty, "", "");
-        Do("wait 0.5");
-        Timo.StopTimo();
-        float x = Timo.transform.position.x;
-        Do("key UpArrow", "wait 1");
-        Assert.Equal((x, 0f), (Timo.transform.position.x, Timo.transform.position.y));
-        Assert.True(Find("timo").GetComponent<Animator>().GetBool("paused"));
-        Timo.ContinueTimo();
-        Do("key UpArrow", "wait 0.5");
-        Assert.True(Timo.transform.position.x > x + 4);
-        Assert.Equal(3f, Timo.transform.position.y);
-    }
-
-    [Fact]
     public void ColourRunsThatCloseBecomeWallsOfTheirWidthAndBlueJewelsAreCountedOnEveryLine()
     {
         Boot();
