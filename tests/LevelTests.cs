@@ -132,7 +132,7 @@ public class LevelTests : GameTest
         Do("wait 0.2");
         Assert.Equal(("Gameplay2", 2), (SceneManager.GetActiveScene().name, host.LevelManager.GetCurrentLevel().id));
 
-        Do("level 4", "scene Gameplay2", "wait 11", "click EndContinueBtn", "wait 0.1");
+        Do("level 4", "scene Gameplay2", "wait 30", "click EndContinueBtn", "wait 0.1");
         Assert.Equal("Credits", SceneManager.GetActiveScene().name);
     }
 
@@ -151,5 +151,7 @@ public class LevelTests : GameTest
         Assert.Equal(ColorEnum.RED, Timo.timoColor);
         Do("wait 1", "key Space");
         Assert.Equal(ColorEnum.GREEN, Timo.timoColor);
+        Do("wait 56");
+        Assert.True(Shown("TutoAttack") && Shown("heart_3"));
     }
 }

@@ -42,9 +42,9 @@ public class ScreenTests : GameTest
 
         Do("key Return", "wait 0.1");
         Assert.Equal("LevelMap", SceneManager.GetActiveScene().name);
-        Do("level 4", "scene Gameplay2", "wait 11", "key Return", "wait 0.1");
+        Do("level 4", "scene Gameplay2", "wait 30", "key Return", "wait 0.1");
         Assert.Equal("Credits", SceneManager.GetActiveScene().name);
-        Do("scene Gameplay2", "wait 11", "key Return", "wait 0.1");
+        Do("scene Gameplay2", "wait 30", "key Return", "wait 0.1");
         Assert.Equal("LevelMap", SceneManager.GetActiveScene().name);
     }
 
@@ -101,6 +101,18 @@ public class ScreenTests : GameTest
         Assert.Equal(("Run, Timo, run!", true), (subtitle.text, subtitle.enabled));
         Do("wait 4.1");
         Assert.False(subtitle.enabled);
+
+        Do("level 10", "scene Gameplay2");
+        for (int frame = 0; !Shown("EndOfLevelScreen"); frame++)
+        {
+            Assert.True(frame < 12000, "level 10 never ended");
+            if (Timo.timoMalusState == TimoController.TimoMalusState.SLOW)
+                Do("key RightArrow");
+            else
+                Engine.Step();
+        }
+        Assert.True(Shown("TitleWin"));
+        Assert.Equal(5, host.Output.FindAll(line => line.StartsWith("text: SubtitleTxt: Thanks for playing")).Count);
 
         Do("scene LevelMap", "key Escape", "wait 0.1", "toggle SubtitlesToggle");
         Assert.False(SaveGame.Load<bool>("Subtitles"));
