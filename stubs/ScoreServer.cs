@@ -1,7 +1,8 @@
-// Stand-in for the game's score server: in memory, in this process, it answers the paths WebCalls
-// builds once the host or a test plugs Handle into UnityWebRequest.server.
+// Stand-in for the game's score server: in this process, it answers the paths WebCalls builds once
+// the host or a test plugs Handle into UnityWebRequest.server, and keeps what it was sent in one file.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Newtonsoft.Json;
 
@@ -25,13 +26,35 @@ public class ScoreServer
         public int successCount;
     }
 
+    /// <summary>What the server keeps: players, each player's streamer and the boards, by mode and level.</summary>
+    private class Stored
+    {
+        public List<Player> players = new List<Player>();
+        public Dictionary<string, string> streamerOf = new Dictionary<string, string>();
+        public Dictionary<string, Dictionary<string, Result>> boards = new Dictionary<string, Dictionary<string, Result>>();
+    }
+
     private readonly Dictionary<string, string> streamerNames;
-    private readonly List<Player> players = new List<Player>();
-    private readonly Dictionary<string, string> streamerOf = new Dictionary<string, string>();
-    private readonly Dictionary<(bool timeAttack, int level), Dictionary<string, Result>> boards = new Dictionary<(bool, int), Dictionary<string, Result>>();
+    private readonly string file;
+    private readonly List<Player> players;
+    private readonly Dictionary<string, string> streamerOf;
+    private readonly Dictionary<string, Dictionary<string, Result>> boards;
 
     /// <param name="streamerNames">Each streamer's name by its code.</param>
-    public ScoreServer(Dictionary<string, string> streamerNames) => this.streamerNames = streamerNames;
+    /// <param name="file">Where the server keeps what it was sent, read back here.</param>
+    public ScoreServer(Dictionary<string, string> streamerNames, string file)
+    {
+        this.streamerNames = streamerNames;
+        this.file = file;
+        Stored stored = File.Exists(file) ? JsonConvert.DeserializeObject<Stored>(File.ReadAllText(file)) : new Stored();
+        (players, streamerOf, boards) = (stored.players, stored.streamerOf, stored.boards);
+    }
+
+    private void save()
+    {
+        Directory.CreateDirectory(Path.GetDirectoryName(file));
+        File.WriteAllText(file, JsonConvert.SerializeObject(new Stored { players = players, streamerOf = streamerOf, boards = boards }));
+    }
 
     public (long code, string body) Handle(string method, string url, string body)
     {
@@ -46,6 +69,7 @@ public class ScoreServer
                 Player player = read<Player>(body);
                 player.uniqueId = Guid.NewGuid().ToString();
                 players.Add(player);
+                save();
                 return (200, JsonConvert.SerializeObject(player));
             case "POST garvoro-player/updatePlayer":
                 Player stored = players.Find(p => p.name == read<Player>(body).name);
@@ -54,11 +78,13 @@ public class ScoreServer
                 if (!streamerNames.TryGetValue(path[3], out string streamer))
                     return (200, "false");
                 streamerOf[path[2]] = streamer;
+                save();
                 return (200, streamer);
             case "POST timo/updateLevelResult":
             case "POST timo/updateLevelResultTA":
                 Result result = read<Result>(body);
                 board(timeAttack, result.levelId)[result.playerUuid] = result;
+                save();
                 return (200, rank(timeAttack, result));
             case "POST timo/getRanking":
             case "POST timo/getRankingTA":
@@ -78,14 +104,17 @@ public class ScoreServer
 
     private Dictionary<string, Result> board(bool timeAttack, int level)
     {
-        if (!boards.TryGetValue((timeAttack, level), out Dictionary<string, Result> found))
-            boards[(timeAttack, level)] = found = new Dictionary<string, Result>();
+        string key = (timeAttack ? "TA" : "") + level;
+        if (!boards.TryGetValue(key, out Dictionary<string, Result> found))
+            boards[key] = found = new Dictionary<string, Result>();
         return found;
     }
 
     /// <summary>The score board ranks by highscore, highest first; the time-attack board by best
-    /// time, lowest first.</summary>
-    private static bool better(bool timeAttack, Result a, Result b) => timeAttack ? a.bestTime < b.bestTime : a.highscore > b.highscore;
+    /// time, lowest first, and a result with no time (0 or less) after every timed one.</summary>
+    private static bool better(bool timeAttack, Result a, Result b) => timeAttack ? time(a) < time(b) : a.highscore > b.highscore;
+
+    private static float time(Result result) => result.bestTime > 0 ? result.bestTime : float.MaxValue;
 
     private string rank(bool timeAttack, Result result)
     {
@@ -106,7 +135,7 @@ public class ScoreServer
     {
         List<Result> entries = board(timeAttack, int.Parse(level)).Values
             .Where(r => streamer == null || streamerOf.GetValueOrDefault(r.playerUuid) == streamer)
-            .OrderBy(r => timeAttack ? r.bestTime : -r.highscore).ToList();
+            .OrderBy(r => timeAttack ? time(r) : -r.highscore).ToList();
         return JsonConvert.SerializeObject(entries.Skip(int.Parse(offset)).Take(int.Parse(count)).Select(r => new
         {
             rank = 1 + entries.Count(o => better(timeAttack, o, r)),

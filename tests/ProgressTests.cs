@@ -22,8 +22,13 @@ public class ProgressTests : GameTest
     {
         Boot();
         saveProgress();
+        WebCalls.SetStreamerRequest("OWL123").SendWebRequest();
+        WebCalls.UpdateLevelResult(host.LevelManager.GetLevelById(3)).SendWebRequest();
 
         Boot();
+        UnityWebRequest board = WebCalls.GetLeaderBoardCommu(3);
+        board.SendWebRequest();
+        Assert.Equal(321, JsonHelper.FromJson<Leaderboard>(board.downloadHandler.text)[0].highscore);
         LevelObject level = host.LevelManager.GetLevelById(3);
         Assert.Equal((true, 321, 12.5f, 4, 2), (level.available, level.highscore, level.bestTiming, level.tryCount, level.successCount));
         Assert.Equal((777, 5), (host.LevelManager.infinityHighscore, host.LevelManager.infinityTryCount));
@@ -51,22 +56,24 @@ public class ProgressTests : GameTest
     public void PlayerRequestsReachTheServerAndRefusedRequestsLeaveTheScreensAsTheyWere()
     {
         Boot();
-        Do("scene LevelMap");
-        UnityWebRequest exists = WebCalls.PlayerExistsRequest("Alice");
-        exists.SendWebRequest();
-        Assert.Equal("false", exists.downloadHandler.text);
-        UnityWebRequest create = WebCalls.CreatePlayerRequest("Alice");
-        create.SendWebRequest();
-        Player alice = JsonUtility.FromJson<Player>(create.downloadHandler.text);
-        Assert.Equal(("Alice", "LinuxPlayer"), (alice.name, alice.platform));
-        Assert.NotEmpty(alice.uniqueId);
-        exists = WebCalls.PlayerExistsRequest("Alice");
-        exists.SendWebRequest();
-        Assert.Equal("true", exists.downloadHandler.text);
-        new PlayerData { playerName = "Alice", uuid = alice.uniqueId }.Save();
+        Do("scene LevelMap", "player Alice", "player Alice");
+        PlayerData alice = new PlayerData();
+        alice.Load();
+        Assert.Equal("Alice", alice.playerName);
+        Assert.NotEmpty(alice.uuid);
+        Assert.Single(host.Output.FindAll(line => line.Contains("createPlayer {\"name\":\"Alice\"") && line.Contains("\"platform\":\"LinuxPlayer\"")));
+        Assert.True(Heard("player: Alice is taken"));
         WebCalls.UpdatePlayer(Find("LevelMap").GetComponent<LevelMap>());
         Do("wait 0.1");
-        Assert.Contains(host.Output, line => line.StartsWith("log: {") && line.Contains(alice.uniqueId));
+        Assert.Contains(host.Output, line => line.StartsWith("log: {") && line.Contains(alice.uuid));
+
+        host.Server.Handle("POST", "https://dev.garvoro.example/timo/updateLevelResultTA", "{\"playerUuid\":\"u2\",\"levelId\":2,\"bestTime\":30}");
+        UnityWebRequest untimed = WebCalls.UpdateLevelResultTA(host.LevelManager.GetLevelById(2));
+        untimed.SendWebRequest();
+        Assert.Equal(2, JsonUtility.FromJson<Rank>(untimed.downloadHandler.text).rank);
+        UnityWebRequest board = WebCalls.GetLeaderBoardTA(2);
+        board.SendWebRequest();
+        Assert.Equal(30f, JsonHelper.FromJson<Leaderboard>(board.downloadHandler.text)[0].bestTime);
 
         UnityWebRequest.server = null;
         Do("level 1", "scene Gameplay2", "wait 11");
