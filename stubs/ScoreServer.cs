@@ -36,9 +36,11 @@ public class ScoreServer
 
     private readonly Dictionary<string, string> streamerNames;
     private readonly string file;
-    private readonly List<Player> players;
-    private readonly Dictionary<string, string> streamerOf;
-    private readonly Dictionary<string, Dictionary<string, Result>> boards;
+    private readonly Stored state;
+
+    private List<Player> players => state.players;
+    private Dictionary<string, string> streamerOf => state.streamerOf;
+    private Dictionary<string, Dictionary<string, Result>> boards => state.boards;
 
     /// <param name="streamerNames">Each streamer's name by its code.</param>
     /// <param name="file">Where the server keeps what it was sent, read back here.</param>
@@ -46,14 +48,13 @@ public class ScoreServer
     {
         this.streamerNames = streamerNames;
         this.file = file;
-        Stored stored = File.Exists(file) ? JsonConvert.DeserializeObject<Stored>(File.ReadAllText(file)) : new Stored();
-        (players, streamerOf, boards) = (stored.players, stored.streamerOf, stored.boards);
+        state = File.Exists(file) ? JsonConvert.DeserializeObject<Stored>(File.ReadAllText(file)) : new Stored();
     }
 
     private void save()
     {
         Directory.CreateDirectory(Path.GetDirectoryName(file));
-        File.WriteAllText(file, JsonConvert.SerializeObject(new Stored { players = players, streamerOf = streamerOf, boards = boards }));
+        File.WriteAllText(file, JsonConvert.SerializeObject(state));
     }
 
     public (long code, string body) Handle(string method, string url, string body)
