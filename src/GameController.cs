@@ -1028,7 +1028,7 @@ public class GameController : MonoBehaviour
     public void ContinueGame()
     {
         Time.timeScale = 1f;
-        timo.ContinueTimo();
+        if (!endOfLevel) timo.ContinueTimo();
         closeEndLevelUI();
         this.mainMusic.Play();
         if (divinityObj.activeSelf)

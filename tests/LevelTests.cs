@@ -82,6 +82,12 @@ public class LevelTests : GameTest
         Assert.True(Shown("BackToMenuBtn") && !Shown("BackToMapBtn"));
         Do("key Backspace", "wait 0.1");
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+
+        Boot(RuntimePlatform.Android);
+        Do("level 1", "scene Gameplay2", "click TopBtn", "wait 6", "click MobilePauseButton", "wait 0.5", "click PauseContinueBtn");
+        int dead = host.Output.Count;
+        Do("wait 0.2", "click BotBtn", "touch 1800 900", "wait 0.5");
+        Assert.DoesNotContain(host.Output.GetRange(dead, host.Output.Count - dead), line => line == "sound: Line1" || line == "sound: Tongue");
     }
 
     [Fact]
