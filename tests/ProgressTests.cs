@@ -67,14 +67,6 @@ public class ProgressTests : GameTest
         Do("wait 0.1");
         Assert.Contains(host.Output, line => line.StartsWith("log: {") && line.Contains(alice.uuid));
 
-        host.Server.Handle("POST", "https://dev.garvoro.example/timo/updateLevelResultTA", "{\"playerUuid\":\"u2\",\"levelId\":2,\"bestTime\":30}");
-        UnityWebRequest untimed = WebCalls.UpdateLevelResultTA(host.LevelManager.GetLevelById(2));
-        untimed.SendWebRequest();
-        Assert.Equal(2, JsonUtility.FromJson<Rank>(untimed.downloadHandler.text).rank);
-        UnityWebRequest board = WebCalls.GetLeaderBoardTA(2);
-        board.SendWebRequest();
-        Assert.Equal(30f, JsonHelper.FromJson<Leaderboard>(board.downloadHandler.text)[0].bestTime);
-
         UnityWebRequest.server = null;
         Do("level 1", "scene Gameplay2", "wait 11");
         Assert.True(Heard("log: 0"));

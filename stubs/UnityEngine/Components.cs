@@ -78,7 +78,10 @@ namespace UnityEngine
         {
             trigger = name;
             if (clips.TryGetValue(name, out AnimationClip clip))
-                (playing, played) = (clip, 0);
+            {
+                playing = clip;
+                played = 0;
+            }
         }
 
         /// <summary>Plays on in scaled time, while enabled; the engine calls it each frame.</summary>
