@@ -37,9 +37,7 @@ public partial class GameHost
         foreach (string malus in new[] { "FogMalus", "ConfusionMalus", "SlowMalus" })
             prefabs[malus] = solid(malus, malus, 1, 1.5f, typeof(SpriteRenderer));
         prefabs["tutorialObject"] = solid("TutorialObject", "TutorialEvent", 1, 9, typeof(TutorialEvent));
-        prefabs["playerScore"] = ui("PlayerScore", null);
-        foreach (string column in new[] { "Position_text", "PlayerName_text", "Score_text", "Try_text" })
-            text(column, prefabs["playerScore"]);
+        prefabs["playerScore"] = rankRow("PlayerScore", null, true);
         foreach (GameObject prefab in prefabs.Values)
             Engine.MakeAsset(prefab);
     }
@@ -200,7 +198,7 @@ public partial class GameHost
             "slowMalus", prefabs["SlowMalus"], "tutorialObject", prefabs["tutorialObject"]);
 
         wire(game.GetComponent<SubtitilesManager>(), "outputText", subtitleText, "outputBackground", subtitleBackground,
-            "tableName", (string)data["voices"]["stringTable"], "subtitles", subtitles("tutorial"));
+            "tableName", stringTable, "subtitles", subtitles("tutorial"));
         VoiceDialog[] gen = dialogs("gen");
         wire(controller, "cam", camera.GetComponent<Camera>(), "canvas", canvas.GetComponent<Canvas>(),
             "soundManager", soundManager.GetComponent<SoundManager>(), "levelGenerator", generator,
@@ -209,10 +207,10 @@ public partial class GameHost
             "greenJewelSound", clip("GreenJewel"), "blueJewelSound", clip("BlueJewel"), "snakeSounds", clips("Snake", 2),
             "yellowJewelReady", clip("YellowJewelReady"), "yellowJewelNotReady", clip("YellowJewelNotReady"),
             "genBigz", gen[0], "genTom", gen[1], "genGhis", gen[2], "genJean", gen[3], "genMax", gen[4],
-            "genStringTable", (string)data["voices"]["stringTable"], "globalVolume", globalVolume, "effectVolume", effectVolume,
+            "genStringTable", stringTable, "globalVolume", globalVolume, "effectVolume", effectVolume,
             "lifes", 3, "yellowJewel", yellowJewel, "yellowJewelBroken", yellowJewelBroken, "timoObj", timoObject,
             "divinityObj", divinity);
-        wire(divinity.GetComponent<DivinityController>(), "game", game, "stringTableName", (string)data["voices"]["stringTable"],
+        wire(divinity.GetComponent<DivinityController>(), "game", game, "stringTableName", stringTable,
             "confusionVoices", dialogs("confusion"), "slowVoices", dialogs("slow"), "fogVoices", dialogs("fog"),
             "deathVoices", dialogs("death"), "pointsVoices", dialogs("points"),
             "iconConfusion", iconConfusion, "iconFog", iconFog, "iconSlow", iconSlow);
@@ -261,9 +259,10 @@ public partial class GameHost
             "game", game, "loadingScreen", loadingScreen);
     }
 
-    private static GameObject rankRow(string name, GameObject parent)
+    /// <summary>A leaderboard row: position, name, score and tries.</summary>
+    private static GameObject rankRow(string name, GameObject parent, bool active = false)
     {
-        GameObject row = ui(name, parent, false);
+        GameObject row = ui(name, parent, active);
         foreach (string column in new[] { "Position_text", "PlayerName_text", "Score_text", "Try_text" })
             text(column, row);
         return row;
@@ -396,7 +395,7 @@ public partial class GameHost
     {
         GameObject sub = ui(name, canvas, false, typeof(SubtitilesManager));
         wire(sub.GetComponent<SubtitilesManager>(), "outputText", text(name + "Txt", sub), "outputBackground", image(name + "Background", sub),
-            "tableName", (string)data["voices"]["stringTable"], "subtitles", subtitles(voices));
+            "tableName", stringTable, "subtitles", subtitles(voices));
         return sub;
     }
 }
