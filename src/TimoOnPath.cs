@@ -16,9 +16,10 @@ public class TimoOnPath : MonoBehaviour
     {
         if (move && pathCreator != null)
         {
-            distance = Mathf.Min(distance + speed * Time.deltaTime, pathCreator.path.length);
-            transform.position = pathCreator.path.GetPointAtDistance(distance);
-            if (distance >= pathCreator.path.length)
+            VertexPath path = pathCreator.path;
+            distance = Mathf.Min(distance + speed * Time.deltaTime, path.length);
+            transform.position = path.GetPointAtDistance(distance);
+            if (distance >= path.length)
                 move = false;
         }
     }

@@ -371,8 +371,8 @@ namespace UnityEngine
                     (int, int) pair = (Math.Min(a.GetInstanceID(), b.GetInstanceID()), Math.Max(a.GetInstanceID(), b.GetInstanceID()));
                     if (touching.Add(pair) && !contacts.Contains(pair))
                     {
-                        sendCollision(a.gameObject, b);
-                        sendCollision(b.gameObject, a);
+                        a.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D(b));
+                        b.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D(a));
                     }
                 }
             }
@@ -384,15 +384,6 @@ namespace UnityEngine
         private static bool receives(GameObject go)
         {
             return go.components.Exists(c => c is MonoBehaviour && find(c.GetType(), "OnCollisionEnter2D", 1) != null);
-        }
-
-        private static void sendCollision(GameObject go, Collider2D other)
-        {
-            foreach (Component component in go.components.ToArray())
-            {
-                if (component is MonoBehaviour behaviour && !behaviour.destroyed)
-                    Send(behaviour, "OnCollisionEnter2D", new Collision2D(other));
-            }
         }
 
         internal static IEnumerable<Collider2D> Colliders()

@@ -2,7 +2,6 @@
 // reaches the server that the host or a test plugs in, in this process; with none, it completes
 // with responseCode 0, as an unreachable server does.
 using System;
-using System.Collections.Generic;
 using System.Text;
 
 namespace UnityEngine
@@ -39,8 +38,6 @@ namespace UnityEngine.Networking
         /// <summary>The server in this process: method, url and body in, status and body out.</summary>
         public static Func<string, string, string, (long code, string body)> server;
 
-        private readonly Dictionary<string, string> headers = new Dictionary<string, string>();
-
         public string url { get; }
         public string method { get; }
         public UploadHandler uploadHandler;
@@ -53,7 +50,7 @@ namespace UnityEngine.Networking
             this.method = method;
         }
 
-        public void SetRequestHeader(string name, string value) => headers[name] = value;
+        public void SetRequestHeader(string name, string value) { }
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {

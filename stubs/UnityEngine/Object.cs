@@ -94,13 +94,15 @@ namespace UnityEngine
 
         public void SetActive(bool value) => Engine.SetActive(this, value);
 
+        public void SendMessage(string methodName) => SendMessage(methodName, new object[0]);
+
         /// <summary>Calls the named method, private ones too, on every MonoBehaviour of this object.</summary>
-        public void SendMessage(string methodName)
+        internal void SendMessage(string methodName, params object[] args)
         {
             foreach (Component component in components.ToArray())
             {
                 if (component is MonoBehaviour behaviour && !behaviour.destroyed)
-                    Engine.Send(behaviour, methodName);
+                    Engine.Send(behaviour, methodName, args);
             }
         }
 
