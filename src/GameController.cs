@@ -258,11 +258,12 @@ public class GameController : MonoBehaviour
             scheduleNextMalus();
         }
 
-        if (PlayerPrefs.GetInt("timeAttack") == 1){
+        // Infinity mode has no level to time, so it stays normal under the time-attack preference.
+        if (PlayerPrefs.GetInt("timeAttack") == 1 && levelManager.GetCurrentLevel() != null){
             this.gameMode = GameMode.TIME_ATTACK;
             mainUI.ShowLevelTime();
             // Time attack resumes the clock from the saved lastTiming, so the shown time covers
-            // earlier runs too. This reads GetCurrentLevel, which is null in infinity mode.
+            // earlier runs too.
             this.realTimePassed = levelManager.GetCurrentLevel().lastTiming;
         }
         else {

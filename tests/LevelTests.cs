@@ -94,7 +94,8 @@ public class LevelTests : GameTest
     public void InfinityModeAddsHarderPatternsAsItRunsAndKeepsItsRecords()
     {
         Boot();
-        Do("level -1", "scene Gameplay2", "wait 1");
+        Do("pref timeAttack 1", "level -1", "scene Gameplay2", "wait 1");
+        Assert.False(Shown("LevelTimeTxt"));
         var patterns = Field<System.Collections.Generic.List<Pattern>>(Find("LevelGenerator").GetComponent<LevelGenerator>(), "currentDifficultyPatterns");
         Assert.Equal((0, 2), (Game.GetDifficulty(), patterns.Count));
         Do("wait 20");
