@@ -127,6 +127,8 @@ public class LeaderboardScreen : MonoBehaviour
             this.worldBtn.GetComponent<RectTransform>().anchoredPosition = new Vector3(-113, -230);
             this.commuBtn.GetComponent<RectTransform>().anchoredPosition = new Vector3(133, -230);
         }
+
+        this.worldLeaderboardPanel.SetActive(true);
     }
 
     public void refreshCommuLeaderboard()
@@ -255,13 +257,20 @@ public class LeaderboardScreen : MonoBehaviour
             // On failure the loading indicator stays on and the list stays null, so the next
             // switch retries.
             this.loading.SetActive(false);
-            this.commuLeaderboard = JsonHelper.FromJson<Leaderboard>(www.downloadHandler.text);
-            this.refreshCommuLeaderboard();
+            // A second press before the answer starts a second fetch, and the player may have
+            // switched tabs: only the first answer builds the rows, and only while its tab is
+            // shown; otherwise the list stays null and the next switch fetches it again.
+            if (this.commuLeaderboard == null && this.commuBtn.transform.Find("Back").GetComponent<Image>().enabled)
+            {
+                this.commuLeaderboard = JsonHelper.FromJson<Leaderboard>(www.downloadHandler.text);
+                this.refreshCommuLeaderboard();
+            }
         }
         else
         {
             Debug.LogError(www.responseCode);
         }
+        www.Dispose();
     }
 
     /// <summary>
@@ -309,12 +318,19 @@ public class LeaderboardScreen : MonoBehaviour
         if (www.responseCode == 200)
         {
             this.loading.SetActive(false);
-            this.worldLeaderboard = JsonHelper.FromJson<Leaderboard>(www.downloadHandler.text);
-            this.refreshWorldLeaderboard();
+            // A second press before the answer starts a second fetch, and the player may have
+            // switched tabs: only the first answer builds the rows, and only while its tab is
+            // shown; otherwise the list stays null and the next switch fetches it again.
+            if (this.worldLeaderboard == null && this.worldBtn.transform.Find("Back").GetComponent<Image>().enabled)
+            {
+                this.worldLeaderboard = JsonHelper.FromJson<Leaderboard>(www.downloadHandler.text);
+                this.refreshWorldLeaderboard();
+            }
         }
         else
         {
             Debug.LogError(www.responseCode);
         }
+        www.Dispose();
     }
 }

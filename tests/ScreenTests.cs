@@ -18,7 +18,9 @@ public class ScreenTests : GameTest
         Do("level 1", "scene Gameplay2", "wait 11");
         Assert.Equal("2/2", Text("WorldRankValue"));
         Assert.True(Shown("StreamerRankAddBtn") && !Shown("StreamerRankValue"));
-        Do("click LeaderboardsBtn", "wait 0.1");
+        Do("click LeaderboardsBtn", "click CommuBtn", "wait 0.1");
+        Assert.False(Shown("CurrentWorldRank"));
+        Do("click WorldBtn", "wait 0.1");
         Assert.True(Shown("WorldLeaderboard"));
         Assert.Equal(("1", "Bob", "900"), (Text("WorldLeaderboard/PlayerScore(Clone)/Position_text"), Text("WorldLeaderboard/PlayerScore(Clone)/PlayerName_text"), Text("WorldLeaderboard/PlayerScore(Clone)/Score_text")));
         Assert.True(Shown("CurrentWorldRank"));
@@ -26,7 +28,7 @@ public class ScreenTests : GameTest
 
         Player alice = JsonUtility.FromJson<Player>(post("garvoro-player/createPlayer", "{\"name\":\"Alice\"}"));
         new PlayerData { playerName = "Alice", uuid = alice.uniqueId }.Save();
-        Do("key Backspace", "wait 11", "click LeaderboardsBtn", "wait 0.1");
+        Do("key Backspace", "wait 11", "click LeaderboardsBtn", "click WorldBtn", "wait 0.1");
         Transform rows = Find("WorldLeaderboard").transform;
         Assert.Equal(3, rows.childCount);
         Text name = rows.GetChild(2).Find("PlayerName_text").GetComponent<Text>();
@@ -39,6 +41,10 @@ public class ScreenTests : GameTest
         Assert.Equal("Nightowl", Text("CommuName"));
         Assert.Equal(1, Find("CommuLeaderboard").transform.childCount);
         Assert.False(Shown("CurrentCommuRank"));
+        Do("key Backspace", "wait 11", "click LeaderboardsBtn", "wait 0.1", "click CommuBtn", "click WorldBtn", "wait 0.1");
+        Assert.False(Shown("CommuName") || Shown("CommuLeaderboard"));
+        Do("click CommuBtn", "click CommuBtn", "wait 0.1");
+        Assert.Equal(1, Find("CommuLeaderboard").transform.childCount);
 
         Do("key Return", "wait 0.1");
         Assert.Equal("LevelMap", SceneManager.GetActiveScene().name);

@@ -62,5 +62,11 @@ namespace UnityEngine.Networking
             Engine.Report("web", method + " " + url + (body == "" ? "" : " " + body) + " -> " + code + " " + answer);
             return new UnityWebRequestAsyncOperation { isDone = true };
         }
+
+        public void Dispose()
+        {
+            uploadHandler = null;
+            downloadHandler = null;
+        }
     }
 }
