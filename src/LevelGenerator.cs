@@ -278,8 +278,8 @@ public class LevelGenerator : MonoBehaviour
         int bloc_end = -1;
         ColorEnum currentColor = ColorEnum.NONE;
         // Scans from blocIndex, which the callers keep at 0 when walls are built, so slot numbers
-        // become offsets from the given endPoint. A run still open when the loop ends is never
-        // closed, so a colour that lasts to the last slot of the list makes no wall.
+        // become offsets from the given endPoint. A run still open when the loop ends closes at
+        // the last slot.
         for (int slot = blocIndex; slot < list.Count; slot++)
         {
             // A colour change closes the open run at the slot before; a NONE slot closes it too.
@@ -297,6 +297,10 @@ public class LevelGenerator : MonoBehaviour
                 currentColor = list[slot];
             }
                 
+        }
+        if (bloc_start != -1)
+        {
+            createColoredWall(previousBlock, bloc_start, list.Count - 1 - blocIndex, yPos, currentColor);
         }
     }
 

@@ -105,14 +105,14 @@ public class PartsTests : GameTest
     }
 
     [Fact]
-    public void ColourRunsThatCloseBecomeWallsOfTheirWidthAndBlueJewelsAreCountedOnEveryLine()
+    public void ColourRunsBecomeWallsOfTheirWidthAndBlueJewelsAreCountedOnEveryLine()
     {
         Boot();
         PlayPattern("B.......", "B.", "B.", "", "rr.gggbb", "");
         Do("wait 0.1");
         BoxCollider2D red = Find("RedWall(Clone)").GetComponent<BoxCollider2D>(), green = Find("GreenWall(Clone)").GetComponent<BoxCollider2D>();
         Assert.Equal((2 * 1.28f, 3 * 1.28f), (red.size.x, green.size.x));
-        Assert.Null(Find("BlueWall(Clone)"));
+        Assert.Equal(2 * 1.28f, Find("BlueWall(Clone)").GetComponent<BoxCollider2D>().size.x);
         Assert.Equal(3, Game.blueJewelsTotal);
     }
 
