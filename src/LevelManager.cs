@@ -135,10 +135,31 @@ public class LevelManager : MonoBehaviour
 
     public void LoadLevels()
     {
-        // WebGL loads nothing here; the web build writes PlayerPrefs but this method never reads
-        // them back.
+        // WebGL reads back the PlayerPrefs that SaveLevel and SaveLevelManager write there.
         if (Application.platform == RuntimePlatform.WebGLPlayer)
+        {
+            for (int i = 0; i < levels.Count; i++)
+            {
+                string id = levels[i].id.ToString();
+                if (PlayerPrefs.HasKey("available" + id))
+                {
+                    levels[i].available = PlayerPrefs.GetInt("available" + id) == 1;
+                    levels[i].highscore = PlayerPrefs.GetInt("highscore" + id);
+                    levels[i].bestTiming = PlayerPrefs.GetFloat("bestTiming" + id);
+                    levels[i].tryCount = PlayerPrefs.GetInt("tryCount" + id);
+                    levels[i].successCount = PlayerPrefs.GetInt("successCount" + id);
+                    levels[i].bestTAScore = PlayerPrefs.GetInt("bestTAScore" + id);
+                }
+            }
+            infinityHighscore = PlayerPrefs.GetInt("highscoreInfinity");
+            infinityTryCount = PlayerPrefs.GetInt("infinityTryCount");
+            if (PlayerPrefs.HasKey("timeAttackBestTiming"))
+            {
+                timeAttackBestTiming = PlayerPrefs.GetFloat("timeAttackBestTiming");
+            }
+            timeAttackBestScore = (int)PlayerPrefs.GetFloat("timeAttackBestScore");
             return;
+        }
         for (int i = 0; i < levels.Count; i++)
         {
 

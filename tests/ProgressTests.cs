@@ -46,6 +46,10 @@ public class ProgressTests : GameTest
         Assert.Equal((321, 1, 12.5f, 4, 2), (PlayerPrefs.GetInt("highscore3"), PlayerPrefs.GetInt("available3"), PlayerPrefs.GetFloat("bestTiming3"), PlayerPrefs.GetInt("tryCount3"), PlayerPrefs.GetInt("successCount3")));
         Assert.Equal((777, 5), (PlayerPrefs.GetInt("highscoreInfinity"), PlayerPrefs.GetInt("infinityTryCount")));
         Assert.Equal((42.5f, 9f), (PlayerPrefs.GetFloat("timeAttackBestTiming"), PlayerPrefs.GetFloat("timeAttackBestScore")));
+        LevelObject level = host.LevelManager.GetLevelById(3);
+        (level.available, level.highscore, host.LevelManager.infinityHighscore, host.LevelManager.timeAttackBestTiming) = (false, 0, 0, -1);
+        host.LevelManager.LoadLevels();
+        Assert.Equal((true, 321, 777, 42.5f, true), (level.available, level.highscore, host.LevelManager.infinityHighscore, host.LevelManager.timeAttackBestTiming, host.LevelManager.GetLevelById(0).available));
         PlayerData player = new PlayerData();
         player.Load();
         Assert.Equal(("Alice", "Nightowl", "u1"), (player.playerName, player.streamer, player.uuid));
