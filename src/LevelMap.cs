@@ -298,9 +298,9 @@ public class LevelMap : MonoBehaviour
         {
             timo.GetComponent<TimoOnPath>().ChangePosition(pathsGroup[levelSelected.id]);
         }
-        else if (levelSelected.id == 5)
+        else if (levelSelected.id == 4)
         {
-            timo.GetComponent<TimoOnPath>().ChangePosition(pathsGroup[4]);
+            timo.GetComponent<TimoOnPath>().ChangePosition(pathsGroup[3]);
             timo.GetComponent<TimoOnPath>().GoEndOfPath();
         }
         else if (levelSelected.id == 9)

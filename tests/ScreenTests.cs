@@ -170,6 +170,8 @@ public class ScreenTests : GameTest
         Assert.Equal(("Gameplay2", 10), (SceneManager.GetActiveScene().name, host.LevelManager.GetCurrentLevel().id));
         Do("scene LevelMap", "click HCMapBtn", "wait 2.1");
         Assert.False(Shown("HCWelcomeSub"));
+        Do("level 4", "scene LevelMap", "wait 0.1");
+        Assert.Equal(40f, Find("TimoMap").transform.position.x, 2);
 
         for (int id = 0; id < 10; id++)
             host.LevelManager.GetLevelById(id).highscore = 1;
