@@ -213,7 +213,12 @@ public class EndOfLevelScreen : MonoBehaviour
     public void Replay()
     {
         // Replay reloads the gameplay scene whatever the mode, and a loss can trigger it with
-        // Backspace.
+        // Backspace. A time-attack replay goes on from the saved time of a lost run, but a
+        // finished run is over, so its time is cleared first.
+        if (this.victory)
+        {
+            this.levelManager.GetCurrentLevel().lastTiming = 0;
+        }
         SceneManager.LoadScene("Gameplay2");
     }
 

@@ -130,6 +130,10 @@ public class LevelTests : GameTest
         Assert.Equal("- 0\":428", Text("CurrentBonusTimeValue"));
         Assert.Equal((time - 0.428f).GetStringForTiming(), Text("CurrentTotalTimeValue"));
         Assert.Contains(host.Output, line => line.StartsWith("web: POST https://dev.garvoro.example/timo/updateLevelResultTA"));
+        Do("key Backspace", "wait 1");
+        Assert.StartsWith("00':00\"", Text("LevelTimeTxt"));
+        Do("wait 10");
+        Assert.True(host.LevelManager.GetLevelById(1).bestTiming < 10);
 
         Do("click EndContinueBtn", "wait 0.1");
         Transform timoOnMap = Find("TimoMap").transform;
