@@ -419,6 +419,7 @@ public class EndOfLevelScreen : MonoBehaviour
             {
                 Debug.LogError(www.responseCode);
             }
+            www.Dispose();
         }
     }
 

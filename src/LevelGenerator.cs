@@ -637,9 +637,8 @@ public class LevelGenerator : MonoBehaviour
     {
         if (!jewel)
         {
-            // Random.Range(0, 3) returns 0, 1 or 2 only, so the yellow case is never picked at
-            // random.
-            switch (Random.Range(0, 3))
+            // The upper bound is exclusive, so Random.Range(0, 4) picks any of the four colours.
+            switch (Random.Range(0, 4))
             {
                 case 0:
                     jewel = jewelRed;

@@ -83,10 +83,9 @@ public class LevelManager : MonoBehaviour
     public LevelObject LoadLevelFromPath(string path)
     {
         FileInfo info = new FileInfo(path);
-        // The name is split at the first dot, so "lvl.prefab" loads resource "lvl"; a name with no
-        // dot throws when reading the extension.
-        string fileName = info.Name.Split('.')[0];
-        if (info.Name.Split('.')[1] == "prefab")
+        // Only the last dot starts the extension, so "lvl.v2.prefab" loads resource "lvl.v2".
+        string fileName = Path.GetFileNameWithoutExtension(info.Name);
+        if (info.Extension == ".prefab")
         {
             LevelObject level = Instantiate(Resources.Load<LevelObject>(fileName), Vector3.zero, Quaternion.identity);
             return level;

@@ -64,5 +64,6 @@ public class StreamerScreen : MonoBehaviour
             // Other response codes are only logged. Both messages are left as they were.
             Debug.LogError("SetStreamer : "+request.responseCode);
         }
+        request.Dispose();
     }
 }

@@ -99,6 +99,7 @@ public static class WebCalls
 
 
         }
+        request.Dispose();
     }
 
 
@@ -171,6 +172,7 @@ public static class WebCalls
         {
             Debug.Log(request.responseCode);
         }
+        request.Dispose();
     }
 
     public static UnityWebRequest GetLeaderBoard(int levelId)
@@ -243,13 +245,12 @@ public static class WebCalls
     }
 
     /// <summary>
-    /// streamerCode is appended to the path without escaping, so a code containing '/' or '?'
-    /// changes the URL.
+    /// streamerCode is escaped as one path segment, so a code containing '/' or '?' stays in it.
     /// </summary>
     public static UnityWebRequest SetStreamerRequest(string streamerCode)
     {
         PlayerData playerData = new PlayerData();
         playerData.Load();
-        return createGetRequest("https://dev.garvoro.example/garvoro-player/setStreamer/" + playerData.uuid + "/" + streamerCode);
+        return createGetRequest("https://dev.garvoro.example/garvoro-player/setStreamer/" + playerData.uuid + "/" + System.Uri.EscapeDataString(streamerCode));
     }
 }

@@ -59,7 +59,7 @@ public class ScoreServer
 
     public (long code, string body) Handle(string method, string url, string body)
     {
-        string[] path = new Uri(url).AbsolutePath.Trim('/').Split('/');
+        string[] path = new Uri(url).AbsolutePath.Trim('/').Split('/').Select(Uri.UnescapeDataString).ToArray();
         string route = method + " " + string.Join("/", path.Take(2));
         bool timeAttack = route.EndsWith("TA");
         switch (route)

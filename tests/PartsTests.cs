@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -99,7 +98,7 @@ public class PartsTests : GameTest
         Assert.Equal((3, "River"), (fromPath.id, fromPath.levelName));
         Assert.NotSame(host.LevelManager.GetLevelById(3), fromPath);
         Assert.Null(host.LevelManager.LoadLevelFromPath("Assets/notes.txt"));
-        Assert.Throws<IndexOutOfRangeException>(() => host.LevelManager.LoadLevelFromPath("Level3"));
+        Assert.Null(host.LevelManager.LoadLevelFromPath("Level3"));
         Assert.Equal(2, host.LevelManager.LoadLevelFromResources("Level2").id);
         Assert.NotNull(host.LevelManager.CreateLevel().gameObject);
     }
