@@ -318,9 +318,8 @@ public class LeaderboardScreen : MonoBehaviour
         if (www.responseCode == 200)
         {
             this.loading.SetActive(false);
-            // A second press before the answer starts a second fetch, and the player may have
-            // switched tabs: only the first answer builds the rows, and only while its tab is
-            // shown; otherwise the list stays null and the next switch fetches it again.
+            // As for the community list, only the first answer builds the rows, and only while
+            // the world tab is shown.
             if (this.worldLeaderboard == null && this.worldBtn.transform.Find("Back").GetComponent<Image>().enabled)
             {
                 this.worldLeaderboard = JsonHelper.FromJson<Leaderboard>(www.downloadHandler.text);
