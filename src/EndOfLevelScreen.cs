@@ -334,7 +334,7 @@ public class EndOfLevelScreen : MonoBehaviour
             GameController game = this.game.GetComponent<GameController>();
             Transform normalModePanel = transform.Find("Panel").Find("NormalMode");
             normalModePanel.Find("NuggetsValue").GetComponent<Text>().text = game.nuggets.ToString();
-            normalModePanel.Find("BlueJewelValue").GetComponent<Text>().text = game.blueJewels.ToString()+"/"+game.blueJewelsTotal.ToString(); ;
+            normalModePanel.Find("BlueJewelValue").GetComponent<Text>().text = game.blueJewels.ToString()+"/"+game.blueJewelsTotal.ToString();
             // The power-used counter is 0 while the golden power is still available and 1 once it
             // has been spent.
             if (game.goldenTimoAvailable)
@@ -375,18 +375,18 @@ public class EndOfLevelScreen : MonoBehaviour
 
     private void updateTAContent()
     {
-        Transform timmmmePanel = transform.Find("Panel").Find("TimeAttackMode");
+        Transform timeAttackPanel = transform.Find("Panel").Find("TimeAttackMode");
         // Time attack assumes a current level; GetCurrentLevel must not return null here.
-        timmmmePanel.Find("CurrentTimeValue").GetComponent<Text>().text = this.levelManager.GetCurrentLevel().lastTiming.GetStringForTiming();
-        timmmmePanel.Find("ScoreValue").GetComponent<Text>().text = this.levelManager.GetCurrentLevel().lastscore.ToString();
-        timmmmePanel.Find("CurrentMalusTimeValue").GetComponent<Text>().text = "+ "+this.game.GetComponent<GameController>().malusTime.ToString()+"\"";
+        timeAttackPanel.Find("CurrentTimeValue").GetComponent<Text>().text = this.levelManager.GetCurrentLevel().lastTiming.GetStringForTiming();
+        timeAttackPanel.Find("ScoreValue").GetComponent<Text>().text = this.levelManager.GetCurrentLevel().lastscore.ToString();
+        timeAttackPanel.Find("CurrentMalusTimeValue").GetComponent<Text>().text = "+ "+this.game.GetComponent<GameController>().malusTime.ToString()+"\"";
         // Each 1000 points takes one second off, e.g. score 2500 gives a 2.5 s bonus.
         float bonusTime = this.levelManager.GetCurrentLevel().lastscore / 1000.0f;
-        timmmmePanel.Find("CurrentBonusTimeValue").GetComponent<Text>().text = "- " + bonusTime.GetStringForSecondTiming();
+        timeAttackPanel.Find("CurrentBonusTimeValue").GetComponent<Text>().text = "- " + bonusTime.GetStringForSecondTiming();
         // Total = run time + malus − bonus, e.g. 60 s + 3 s − 2.5 s = 60.5 s.
         float totalTime = this.levelManager.GetCurrentLevel().lastTiming + this.game.GetComponent<GameController>().malusTime - bonusTime;
-        timmmmePanel.Find("CurrentTotalTimeValue").GetComponent<Text>().text = totalTime.GetStringForTiming();
-        timmmmePanel.Find("BestTimeValue").GetComponent<Text>().text = this.levelManager.GetCurrentLevel().bestTiming.GetStringForTiming();
+        timeAttackPanel.Find("CurrentTotalTimeValue").GetComponent<Text>().text = totalTime.GetStringForTiming();
+        timeAttackPanel.Find("BestTimeValue").GetComponent<Text>().text = this.levelManager.GetCurrentLevel().bestTiming.GetStringForTiming();
     }
 
     IEnumerator RefreshRanking()
