@@ -118,7 +118,7 @@ public static class WebCalls
         };
         string data = JsonUtility.ToJson(levelResult);
         Debug.Log(data);
-        return createPostRequest("https://dev.garvoro.example/timo/updateLevelResult", data);
+        return createPostRequest(BASE_URL + TIMO_PART + "updateLevelResult", data);
     }
     /// <summary>
     /// Endless mode uses levelId -1 on the same endpoint as normal levels. bestTime and
@@ -136,7 +136,7 @@ public static class WebCalls
             tryCount = tryCount
         };
         string data = JsonUtility.ToJson(levelResult);
-        return createPostRequest("https://dev.garvoro.example/timo/updateLevelResult", data);
+        return createPostRequest(BASE_URL + TIMO_PART + "updateLevelResult", data);
     }
     public static UnityWebRequest UpdateLevelResultTA(LevelObject level)
     {
@@ -152,7 +152,7 @@ public static class WebCalls
             successCount = level.successCount
         };
         string data = JsonUtility.ToJson(levelResult);
-        return createPostRequest("https://dev.garvoro.example/timo/updateLevelResultTA", data);
+        return createPostRequest(BASE_URL + TIMO_PART + "updateLevelResultTA", data);
     }
 
     /// <summary>
@@ -180,7 +180,7 @@ public static class WebCalls
 
         // The trailing "/10/0" asks for ten entries starting at offset 0, for example
         // ".../leaderboard/3/10/0" for level 3.
-        return createGetRequest("https://dev.garvoro.example/timo/leaderboard/" + levelId + "/10/0");
+        return createGetRequest(BASE_URL + TIMO_PART + "leaderboard/" + levelId + "/10/0");
     }
 
     /// <summary>
@@ -191,19 +191,19 @@ public static class WebCalls
     {
         PlayerData playerData = new PlayerData();
         playerData.Load();
-        return createGetRequest("https://dev.garvoro.example/timo/streamerLeaderboard/" + playerData.uuid + "/" + levelId + "/10/0");
+        return createGetRequest(BASE_URL + TIMO_PART + "streamerLeaderboard/" + playerData.uuid + "/" + levelId + "/10/0");
     }
     public static UnityWebRequest GetLeaderBoardTA(int levelId)
     {
 
-        return createGetRequest("https://dev.garvoro.example/timo/leaderboardTA/" + levelId + "/10/0");
+        return createGetRequest(BASE_URL + TIMO_PART + "leaderboardTA/" + levelId + "/10/0");
     }
 
     public static UnityWebRequest GetLeaderBoardCommuTA(int levelId)
     {
         PlayerData playerData = new PlayerData();
         playerData.Load();
-        return createGetRequest("https://dev.garvoro.example/timo/streamerLeaderboardTA/" + playerData.uuid + "/" + levelId + "/10/0");
+        return createGetRequest(BASE_URL + TIMO_PART + "streamerLeaderboardTA/" + playerData.uuid + "/" + levelId + "/10/0");
     }
 
     /// <summary>
@@ -224,7 +224,7 @@ public static class WebCalls
             successCount = level.successCount
         };
         string data = JsonUtility.ToJson(levelResult);
-        return createPostRequest("https://dev.garvoro.example/timo/getRanking", data);
+        return createPostRequest(BASE_URL + TIMO_PART + "getRanking", data);
     }
 
     public static UnityWebRequest GetRankingRequestTA(LevelObject level)
@@ -241,7 +241,7 @@ public static class WebCalls
             successCount = level.successCount
         };
         string data = JsonUtility.ToJson(levelResult);
-        return createPostRequest("https://dev.garvoro.example/timo/getRankingTA", data);
+        return createPostRequest(BASE_URL + TIMO_PART + "getRankingTA", data);
     }
 
     /// <summary>
@@ -251,6 +251,6 @@ public static class WebCalls
     {
         PlayerData playerData = new PlayerData();
         playerData.Load();
-        return createGetRequest("https://dev.garvoro.example/garvoro-player/setStreamer/" + playerData.uuid + "/" + System.Uri.EscapeDataString(streamerCode));
+        return createGetRequest(BASE_URL + PLAYER_PART + "setStreamer/" + playerData.uuid + "/" + System.Uri.EscapeDataString(streamerCode));
     }
 }
