@@ -69,7 +69,7 @@ public class TimoController : MonoBehaviour {
 
     [SerializeField] private Transform tongueStart;
     [SerializeField] private Transform tongue;
-    int layer_mask;
+    int layerMask;
 
     private AudioSource audioSource;
     [SerializeField] private AudioClip[] lineSound;
@@ -113,7 +113,7 @@ public class TimoController : MonoBehaviour {
         rearLegR = transform.Find("timo").Find("patte AR").GetComponent<SpriteRenderer>();
         frontLegR = transform.Find("timo").Find("patte AV").GetComponent<SpriteRenderer>();
 
-        layer_mask = LayerMask.GetMask("snakes");
+        layerMask = LayerMask.GetMask("snakes");
         positionOnPlateform = 1;
 
         timoBonusState = TimoBonusState.NORMAL;
@@ -126,7 +126,7 @@ public class TimoController : MonoBehaviour {
         midY = transform.position.y;
         botY = transform.position.y - lineHeight;
 
-        tongue = gameObject.transform.Find("timo").transform.Find("tongue").GetComponent<Transform>();
+        tongue = transform.Find("timo").Find("tongue");
         // An X scale of 0 hides the tongue until hitWithTongue stretches it.
         tongue.localScale = new Vector3(0, 1, 1);
 
@@ -405,7 +405,7 @@ public class TimoController : MonoBehaviour {
     private void hitWithTongue() {
         audioSource.PlayOneShot(tongueSound);
         // The ray is 10 units long and only hits the "snakes" layer.
-        RaycastHit2D tongueHit = Physics2D.Raycast(tongueStart.position, transform.TransformDirection(Vector2.right), 10f, layer_mask);
+        RaycastHit2D tongueHit = Physics2D.Raycast(tongueStart.position, transform.TransformDirection(Vector2.right), 10f, layerMask);
         if (tongueHit) {
             if (tongueHit.collider.gameObject.CompareTag("Destructible")) {
                 // The tongue is stretched to reach the target. Full length (10 units) is scale 2,
@@ -414,10 +414,10 @@ public class TimoController : MonoBehaviour {
 
                 if (tongueHit.collider.gameObject.GetComponent<DestructibleObstacleController>().golden)
                 {
-                    game.GetComponent<GameController>().HitGoldenSnake();
+                    game.HitGoldenSnake();
                 } else
                 {
-                    game.GetComponent<GameController>().HitSnake();
+                    game.HitSnake();
                 }
 
                 tongueHit.collider.gameObject.GetComponent<DestructibleObstacleController>().Hit();
@@ -575,7 +575,7 @@ public class TimoController : MonoBehaviour {
 
                 if (collision.gameObject.GetComponent<DestructibleObstacleController>().golden)
                 {
-                    game.GetComponent<GameController>().HitGoldenSnake();
+                    game.HitGoldenSnake();
                 } 
             }
 
