@@ -124,14 +124,7 @@ public class LevelGenerator : MonoBehaviour
         // afterwards.
         if (lastPlateform.transform.position.x - playerPosition.position.x < 20f)
         {
-            if (infinityLevel)
-            {
-                lastPlateform = SpawnPlateform(lastPlateform.transform.Find("endPoint"));
-            }
-            else
-            {
-                lastPlateform = SpawnPlateform(lastPlateform.transform.Find("endPoint"));
-            }
+            lastPlateform = SpawnPlateform(lastPlateform.transform.Find("endPoint"));
             removeOldObjects();
         }
 
@@ -230,8 +223,8 @@ public class LevelGenerator : MonoBehaviour
         // once at the previous endPoint.
         if (currentPattern.topLine.Count > blocIndex)
         {
-            GameObject plateer = GameObject.Instantiate(plateform, previousBlock.position, Quaternion.identity);
-            generatedObjects.Add(plateer);
+            GameObject newPlateform = GameObject.Instantiate(plateform, previousBlock.position, Quaternion.identity);
+            generatedObjects.Add(newPlateform);
             // A platform holds 16 slots. The Count check stops reading past the end of a pattern
             // whose length is not a multiple of 16, and the mid and bottom lines must be at least
             // as long as the top line.
@@ -255,11 +248,11 @@ public class LevelGenerator : MonoBehaviour
                 blocIndex = 0;
                 // Walls for the new pattern start at this platform's endPoint, the same point the
                 // next platform is spawned at, because blocIndex was just reset to 0.
-                generateColoredWalls(plateer.transform.Find("endPoint"), currentPattern.topLineColor, 2);
-                generateColoredWalls(plateer.transform.Find("endPoint"), currentPattern.midLineColor, 1);
-                generateColoredWalls(plateer.transform.Find("endPoint"), currentPattern.botLineColor, 0);
+                generateColoredWalls(newPlateform.transform.Find("endPoint"), currentPattern.topLineColor, 2);
+                generateColoredWalls(newPlateform.transform.Find("endPoint"), currentPattern.midLineColor, 1);
+                generateColoredWalls(newPlateform.transform.Find("endPoint"), currentPattern.botLineColor, 0);
             }
-            return plateer;
+            return newPlateform;
         }
         else
         {
@@ -274,8 +267,8 @@ public class LevelGenerator : MonoBehaviour
 
     private void generateColoredWalls(Transform previousBlock, List<ColorEnum> list, int yPos)
     {
-        int bloc_start = -1;
-        int bloc_end = -1;
+        int blocStart = -1;
+        int blocEnd = -1;
         ColorEnum currentColor = ColorEnum.NONE;
         // Scans from blocIndex, which the callers keep at 0 when walls are built, so slot numbers
         // become offsets from the given endPoint. A run still open when the loop ends closes at
@@ -285,22 +278,22 @@ public class LevelGenerator : MonoBehaviour
             // A colour change closes the open run at the slot before; a NONE slot closes it too.
             // Example: RED RED GREEN gives a red run of slots 0 to 1, then a green run opens at
             // slot 2.
-            if(list[slot] != currentColor && bloc_start != -1)
+            if(list[slot] != currentColor && blocStart != -1)
             {
-                bloc_end = slot - 1 - blocIndex;
-                createColoredWall(previousBlock, bloc_start, bloc_end, yPos, currentColor);
-                bloc_start = -1;
+                blocEnd = slot - 1 - blocIndex;
+                createColoredWall(previousBlock, blocStart, blocEnd, yPos, currentColor);
+                blocStart = -1;
             }
-            if(list[slot] != ColorEnum.NONE && bloc_start == -1)
+            if(list[slot] != ColorEnum.NONE && blocStart == -1)
             {
-                bloc_start = slot - blocIndex;
+                blocStart = slot - blocIndex;
                 currentColor = list[slot];
             }
                 
         }
-        if (bloc_start != -1)
+        if (blocStart != -1)
         {
-            createColoredWall(previousBlock, bloc_start, list.Count - 1 - blocIndex, yPos, currentColor);
+            createColoredWall(previousBlock, blocStart, list.Count - 1 - blocIndex, yPos, currentColor);
         }
     }
 
@@ -366,8 +359,8 @@ public class LevelGenerator : MonoBehaviour
 
     private GameObject SpawnRandomPlateform(Transform previousBlock)
     {
-        GameObject plateer = GameObject.Instantiate(plateform, previousBlock.position, Quaternion.identity);
-        generatedObjects.Add(plateer);
+        GameObject newPlateform = GameObject.Instantiate(plateform, previousBlock.position, Quaternion.identity);
+        generatedObjects.Add(newPlateform);
 
         for (int xSlot = 0; xSlot < 16; xSlot += 4)
         {
@@ -421,7 +414,7 @@ public class LevelGenerator : MonoBehaviour
             }
         }
 
-        return plateer;
+        return newPlateform;
     }
 
     //ELEMENTS
@@ -511,7 +504,7 @@ public class LevelGenerator : MonoBehaviour
             w.GetComponent<BoxCollider2D>().offset = new Vector2((scaleX / 2) - 0.5f, 0.5f);
             w.GetComponent<BoxCollider2D>().size = new Vector2(scaleX, 1.5f);
 
-            float cacheXPos = previousBlock.position.x + xBegin * xSlotSize + (scaleX/2) - 0;
+            float cacheXPos = previousBlock.position.x + xBegin * xSlotSize + (scaleX / 2);
 
             GameObject part = GameObject.Instantiate(coloredWall, new Vector3(
                 cacheXPos,
@@ -549,7 +542,7 @@ public class LevelGenerator : MonoBehaviour
 
                 w.GetComponent<BoxCollider2D>().size = new Vector2(scaleX, 1.95f);
 
-                float cacheXPos = previousBlock.position.x + xBegin * xSlotSize + (scaleX / 2) - 0;
+                float cacheXPos = previousBlock.position.x + xBegin * xSlotSize + (scaleX / 2);
 
                 GameObject part = GameObject.Instantiate(coloredWall, new Vector3(
                     cacheXPos,
@@ -584,7 +577,7 @@ public class LevelGenerator : MonoBehaviour
                 w.GetComponent<BoxCollider2D>().offset = new Vector2((scaleX / 2) - 0.5f, 0);
                 w.GetComponent<BoxCollider2D>().size = new Vector2(scaleX, 1.5f);
 
-                float cacheXPos = previousBlock.position.x + xBegin * xSlotSize + (scaleX / 2) - 0;
+                float cacheXPos = previousBlock.position.x + xBegin * xSlotSize + (scaleX / 2);
                 GameObject part = GameObject.Instantiate(coloredWall, new Vector3(
                     cacheXPos,
                     initialY + (ySlot * ySlotSize),
