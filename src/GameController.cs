@@ -68,7 +68,7 @@ public class GameController : MonoBehaviour
 
     [SerializeField] private GameObject divinityObj;
     private DivinityController divinity;
-    private int[] colectedColors;
+    private int[] collectedColors;
 
     private GameDifficulty difficulty;
 
@@ -133,7 +133,7 @@ public class GameController : MonoBehaviour
 
         multiMax = 1;
 
-        colectedColors = new int[3];
+        collectedColors = new int[3];
     }
 
     // Start is called before the first frame update
@@ -174,7 +174,7 @@ public class GameController : MonoBehaviour
             // The tutorial track with voice and subtitles plays only until the level is first
             // cleared; after that the normal track plays and subtitles are cleared.
             if (tutorialLevel && level.successCount == 0){
-                if (UnityEngine.Application.isMobilePlatform)
+                if (Application.isMobilePlatform)
                 {
                     currentMusic = soundManager.GetMusic(level.musicTitle + "TutoMobile");
                 }
@@ -291,7 +291,7 @@ public class GameController : MonoBehaviour
 
         // Time and subtitles freeze once the level ends. During a pause timeScale is 0, so
         // deltaTime is 0 as well.
-        if ((!endOfLevel))
+        if (!endOfLevel)
         {
             updateTimings();
         }
@@ -310,7 +310,7 @@ public class GameController : MonoBehaviour
             if (timePassed > .1f)
             {
                 this.subtitilesManager.UpdateTimeline(timePassed);
-                mainUI.ShowCurrentLevelTime((Time.timeSinceLevelLoad + this.realTimePassed));
+                mainUI.ShowCurrentLevelTime(Time.timeSinceLevelLoad + this.realTimePassed);
                 timePassed = 0;
             }
         }
@@ -394,7 +394,7 @@ public class GameController : MonoBehaviour
                 this.timo.Hurt();
                 this.cam.GetComponent<Animator>().SetTrigger("shake");
 
-                descreasePointsCoef();
+                decreasePointsCoef();
 
                 // A hit cancels every speed-up, including the one from the golden state.
                 NormalSpeed();
@@ -423,7 +423,7 @@ public class GameController : MonoBehaviour
         }
     }
 
-    private void descreasePointsCoef()
+    private void decreasePointsCoef()
     {
         this.pointsCoef = 1;
         this.mainUI.HidePointsBonus();
@@ -593,7 +593,7 @@ public class GameController : MonoBehaviour
         {
             // The multiplier resets twice: here and again inside loseLife.
             wrongColor((int)wall.GetComponent<ColoredWallController>().color);
-            descreasePointsCoef();
+            decreasePointsCoef();
         }
     }
 
