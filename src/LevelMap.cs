@@ -73,7 +73,7 @@ public class LevelMap : MonoBehaviour
         currentLevelId = 0;
         Time.timeScale = 1;
         /*Update Map*/
-        checkLevelsAvaiable();
+        checkLevelsAvailable();
 
         xClick = -1000;
 
@@ -209,7 +209,7 @@ public class LevelMap : MonoBehaviour
     }
 
     /*To check the levels avaiable, to change the level map*/
-    void checkLevelsAvaiable()
+    void checkLevelsAvailable()
     {
         // Only the normal-map buttons (ids 0 to 4) are greyed. The child names are 1-based, so id
         // 0 is "LevelStars1".
@@ -241,7 +241,7 @@ public class LevelMap : MonoBehaviour
         placeTimo();
 
         // Ids 0 to 4 and the hidden level 10 show the normal map, and ids 5 to 9 show the hardcore
-        // map. In the normal case hcMapBtn keeps the state set by checkLevelsAvaiable, which must
+        // map. In the normal case hcMapBtn keeps the state set by checkLevelsAvailable, which must
         // therefore run first.
         if (levelSelected.id < 5 || levelSelected.id == 10)
         {
