@@ -256,7 +256,7 @@ public class LevelManager : MonoBehaviour
         {
             PlayerPrefs.SetFloat("timeAttackBestTiming", timeAttackBestTiming);
             // On WebGL the score is stored as a float, unlike the int used by the device save.
-            PlayerPrefs.SetFloat("timeAttackBestScore", (float)timeAttackBestScore);
+            PlayerPrefs.SetFloat("timeAttackBestScore", timeAttackBestScore);
             return;
         }
         SaveGame.Save<float>("timeAttackBestTiming", timeAttackBestTiming);

@@ -48,7 +48,7 @@ public class UIController : MonoBehaviour
     void Update()
     {
         // Escape only closes settings; while settings is hidden the key does nothing here.
-        if (Input.GetKeyDown(KeyCode.Escape) && settingsScreen.activeSelf == true)
+        if (Input.GetKeyDown(KeyCode.Escape) && settingsScreen.activeSelf)
         {
             CloseSettings();
         }
@@ -73,26 +73,26 @@ public class UIController : MonoBehaviour
 
         // The jewel fills linearly up to 500 points and is clamped at full: 250 points gives 0.5,
         // 800 points gives 1.
-        float fillAmout = (float)points / 500;
-        if (fillAmout > 1)
+        float fillAmount = (float)points / 500;
+        if (fillAmount > 1)
         {
-            fillAmout = 1;
+            fillAmount = 1;
         }
-        transform.Find("MainUI").Find("YellowJewel").GetComponent<Image>().fillAmount = fillAmout;
+        transform.Find("MainUI").Find("YellowJewel").GetComponent<Image>().fillAmount = fillAmount;
     }
 
     public void AddLife(int lifes)
     {
         // Hearts are named heart_1, heart_2 and so on; the count after gaining a life selects the
         // heart to show.
-        transform.Find("MainUI").transform.Find("TopBar").Find("Lifes").Find($"heart_{lifes.ToString()}").gameObject.SetActive(true);
+        transform.Find("MainUI").Find("TopBar").Find("Lifes").Find($"heart_{lifes.ToString()}").gameObject.SetActive(true);
     }
 
     public void LoseLife(int lifes)
     {
         // Takes the count after the loss, so the heart to hide is one above it: going from 3 to 2
         // lives hides heart_3.
-        transform.Find("MainUI").transform.Find("TopBar").Find("Lifes").Find($"heart_{(lifes + 1).ToString()}").gameObject.SetActive(false);
+        transform.Find("MainUI").Find("TopBar").Find("Lifes").Find($"heart_{(lifes + 1).ToString()}").gameObject.SetActive(false);
     }
 
     public void CoinAcquired(Vector3 position)
