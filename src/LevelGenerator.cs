@@ -439,7 +439,7 @@ public class LevelGenerator : MonoBehaviour
         }
         // Example: xSlot 6 gives group 1 and offset 2, so x = start + 1 * 5.12 + 2 * 1.7067 +
         // 0.8533, about start + 9.39.
-        int xDecal = (int)Math.Floor((float)xSlot / 4);
+        int xDecal = xSlot / 4;
         generatedObjects.Add(GameObject.Instantiate(objectif, new Vector3(
                 previousBlock.position.x + (xDecal * xSlotSize * 4) + (xOff * xSlotSizeTriolet + xSlotOffsetTriolet),
                 initialY + (ySlot * ySlotSize),
